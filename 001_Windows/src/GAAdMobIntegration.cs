@@ -1,0 +1,6 @@
+using GameAnalyticsSDK;
+
+
+public class GAAdMobIntegration
+{
+}

@@ -1,0 +1,10 @@
+using System;
+using GameAnalyticsSDK;
+
+
+public class GAFyberIntegration
+{
+    public static void ListenForImpressions(Action<string> callback)
+    {
+    }
+}

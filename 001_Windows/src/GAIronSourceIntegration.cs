@@ -1,0 +1,10 @@
+using System;
+using GameAnalyticsSDK;
+
+
+public class GAIronSourceIntegration
+{
+    public static void ListenForImpressions(Action<string> callback)
+    {
+    }
+}

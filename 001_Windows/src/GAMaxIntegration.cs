@@ -1,0 +1,9 @@
+using System;
+using GameAnalyticsSDK;
+
+public class GAMaxIntegration
+{
+	public static void ListenForImpressions(Action<string> callback)
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+using GameAnalyticsSDK;
+
+
+public class GAMopubIntegration
+{
+	public static void ListenForImpressions(Action<string> callback)
+	{
+	}
+}

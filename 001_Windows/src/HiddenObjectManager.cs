@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+public class HiddenObjectManager : MonoBehaviour
+{ 
+   
+    [Serializable]
+    public class Item
+    {
+        
+    }
+}

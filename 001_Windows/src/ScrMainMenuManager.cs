@@ -1,0 +1,11 @@
+using ZalsaZa.DataManager;
+using UnityEngine;
+
+public class ScrMainMenuManager : MonoBehaviour
+{
+    void Awake()
+    {
+
+    }
+
+}

@@ -1,0 +1,31 @@
+using ZalsaZa.DataManager;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using ScrCurrencyManager = ScrMainMenuController.CurrencyManager;
+
+public class UpgradeController : MonoBehaviour
+{
+
+    #region Property
+
+    #endregion
+
+    #region  Field
+    #endregion
+
+
+
+    #region Build in Methods
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+
+    }
+
+
+    #endregion
+}
