@@ -1,7 +1,6 @@
 using UnityEngine;
-using ValdavexStudio.DataManager;
+using ZalsaZa.DataManager;
 using UnityEngine.Events;
-using Utilities;
 
 public class CarController : MonoBehaviour
 {

@@ -27,7 +27,7 @@ public class ChekVersion : MonoBehaviour
     {
         if (!ChekConnection)
         {
-            if (ValdavexStudio.DataManager.DataManager.GetInt("DayChekVersion",0)!=DateTime.Now.Day)
+            if (ZalsaZa.DataManager.DataManager.GetInt("DayChekVersion",0)!=DateTime.Now.Day)
             {
                 StartCoroutine(chekVersion());
             }
@@ -75,7 +75,7 @@ public class ChekVersion : MonoBehaviour
                             Application.OpenURL("https://cafebazaar.ir/app/" + Application.identifier + "/?l=fa");
                         });
                     }
-                    ValdavexStudio.DataManager.DataManager.SetInt("DayChekVersion", DateTime.Now.Day);
+                    ZalsaZa.DataManager.DataManager.SetInt("DayChekVersion", DateTime.Now.Day);
                 }
                 ChekConnection = true;
             }

@@ -1,6 +1,5 @@
-using I2.Loc;
 using UnityEngine;
-using ValdavexStudio.DataManager;
+using ZalsaZa.DataManager;
 using UnityEngine.Events;
 
 public class FactoryController : MonoBehaviour

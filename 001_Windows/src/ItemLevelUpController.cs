@@ -1,5 +1,6 @@
 using GameAnalyticsSDK;
 using ZalsaZa.DataManager;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 

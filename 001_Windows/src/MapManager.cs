@@ -2,7 +2,6 @@ using UnityEngine;
 using ZalsaZa.DataManager;
 using System;
 using UnityEngine.SceneManagement;
-using ScrCurrencyManager = ScrMainMenuController.CurrencyManager;
 
 public class MapManager : MonoBehaviour
 {

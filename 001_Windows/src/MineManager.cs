@@ -2,7 +2,6 @@ using ZalsaZa.DataManager;
 using System;
 using UnityEngine;
 
-using ScrCurrencyManager = ScrMainMenuController.CurrencyManager;
 using UnityEngine.SceneManagement;
 
 public class MineManager : MonoBehaviour

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ScrCurrencyManager = ScrMainMenuController.CurrencyManager;
 
 
 public class StoreRoomController : MonoBehaviour

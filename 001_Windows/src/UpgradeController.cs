@@ -2,7 +2,6 @@ using ZalsaZa.DataManager;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using ScrCurrencyManager = ScrMainMenuController.CurrencyManager;
 
 public class UpgradeController : MonoBehaviour
 {

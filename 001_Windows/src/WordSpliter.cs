@@ -2,6 +2,7 @@
  * Breaks text into lines of wordNum words and stacks those lines so the last one comes first.
  */
 using System.Text.RegularExpressions;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
