@@ -1,0 +1,190 @@
+// Part of the Unity engine stand-in: GameObject, Component and Behaviour.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeFlag = true;
+        internal bool isAsset, pending;
+        internal int sceneHandle;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            transform = new Transform();
+            transform.gameObject = this;
+            this.components.Add(transform);
+            Engine.Register(this);
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        public Transform transform { get; internal set; }
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public Scene scene => Engine.SceneOf(this);
+
+        public bool activeSelf => activeFlag;
+        [Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool activeInHierarchy => activeFlag && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public void SetActive(bool value)
+        {
+            if (activeFlag == value || destroyed) return;
+            bool was = activeInHierarchy;
+            activeFlag = value;
+            Engine.ActiveChanged(this, was);
+        }
+        public bool CompareTag(string tag) => this.tag == tag;
+
+        // ---- components ----
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type componentType) => AddComponentInternal(componentType, true);
+
+        internal Component AddComponentInternal(Type type, bool fresh)
+        {
+            if (fresh)
+                foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                        if (req != null && GetComponent(req) == null) AddComponentInternal(req, true);
+            if (type == typeof(Transform)) return transform;
+            if (type == typeof(RectTransform))
+            {
+                if (transform is RectTransform existing) return existing;
+                var rt = new RectTransform();
+                rt.gameObject = this;
+                rt.TakeOver(transform);
+                components[0] = rt;
+                transform = rt;
+                return rt;
+            }
+            if (type.IsAbstract) throw new ArgumentException("Cannot add component of abstract type " + type.Name);
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = this;
+            components.Add(c);
+            Engine.ComponentAdded(c, fresh);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
+            return null;
+        }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, l, false, true); return l.ToArray(); }
+        public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, includeInactive, false, true); return l.Count > 0 ? l[0] : default; }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, includeInactive, false); return l.ToArray(); }
+        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+        public T GetComponentInParent<T>(bool includeInactive)
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy)
+                {
+                    T c = t.gameObject.GetComponent<T>();
+                    if (c != null) return c;
+                }
+            return default;
+        }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var l = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
+            return l.ToArray();
+        }
+
+        static void Collect<T>(GameObject go, List<T> into, bool includeInactive, bool selfOnly, bool firstOnly = false)
+        {
+            if (!selfOnly && !includeInactive && !go.activeInHierarchy) return;
+            foreach (Component c in go.components)
+                if (!c.destroyed && c is T t) { into.Add(t); if (firstOnly) return; }
+            if (selfOnly) return;
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                Collect(child.gameObject, into, includeInactive, false, firstOnly);
+                if (firstOnly && into.Count > 0) return;
+            }
+        }
+
+        // ---- find ----
+        /// <summary>An active object by name, or by path ("a/b/c"; a leading '/' means from a root).</summary>
+        public static GameObject Find(string name)
+        {
+            if (name == null) return null;
+            if (name.Contains("/")) return Engine.FindPath(name, true);
+            foreach (GameObject go in Engine.LiveObjects())
+                if (go.name == name && go.activeInHierarchy) return go;
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Engine.LiveObjects()) if (go.tag == tag && go.activeInHierarchy) return go;
+            return null;
+        }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var l = new List<GameObject>();
+            foreach (GameObject go in Engine.LiveObjects()) if (go.tag == tag && go.activeInHierarchy) l.Add(go);
+            return l.ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+
+        public bool CompareTag(string tag) => gameObject.tag == tag;
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public Component GetComponent(string type) => gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public T GetComponentInParent<T>(bool includeInactive) => gameObject.GetComponentInParent<T>(includeInactive);
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
+
+        /// <summary>Called once when the component is added by AddComponent (not for Instantiate copies).</summary>
+        internal virtual void OnAdded() { }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledFlag = true;
+        public bool enabled
+        {
+            get => enabledFlag;
+            set
+            {
+                if (enabledFlag == value) return;
+                enabledFlag = value;
+                if (this is MonoBehaviour mb) Engine.EnabledChanged(mb);
+            }
+        }
+        public bool isActiveAndEnabled => enabledFlag && !destroyed && gameObject.activeInHierarchy;
+    }
+}

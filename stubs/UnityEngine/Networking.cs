@@ -1,0 +1,307 @@
+// Part of the Unity engine stand-in: UnityEngine.Networking (UnityWebRequest and its handlers) and UnityEngine.WWW, over HttpClient.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public abstract class DownloadHandler : IDisposable
+    {
+        internal byte[] received;
+
+        public byte[] data { get { return received; } }
+
+        public string text
+        {
+            get
+            {
+                if (received == null) return "";
+                var s = Encoding.UTF8.GetString(received);
+                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+            }
+        }
+
+        public bool isDone { get; internal set; }
+
+        public virtual void Dispose() { }
+    }
+
+    public sealed class DownloadHandlerBuffer : DownloadHandler { }
+
+    public abstract class UploadHandler : IDisposable
+    {
+        internal byte[] raw;
+
+        public byte[] data { get { return raw; } }
+        public string contentType { get; set; }
+
+        public virtual void Dispose() { }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) { raw = data; }
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+
+        // Blocks (real time, bounded by the request's timeout) until the response has arrived,
+        // so a coroutine waiting on it resumes on the next frame whatever the network's speed.
+        public override bool isDone { get { return webRequest.isDone; } }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+        public const string kHttpVerbGET = "GET";
+        public const string kHttpVerbPUT = "PUT";
+
+        const int MaxWaitSeconds = 15;
+
+        readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
+        Task<Response> pending;
+        bool done;
+
+        public string url { get; set; }
+        public string method { get; set; }
+        public int timeout { get; set; }
+        public UploadHandler uploadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; set; }
+        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+
+        public Result result { get; private set; } = Result.InProgress;
+        public string error { get; private set; }
+        public long responseCode { get; private set; }
+        public bool isNetworkError { get { return result == Result.ConnectionError; } }
+        public bool isHttpError { get { return result == Result.ProtocolError; } }
+
+        public UnityWebRequest() { method = kHttpVerbGET; }
+
+        public UnityWebRequest(string url, string method)
+        {
+            this.url = url;
+            this.method = method;
+        }
+
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+            : this(url, method)
+        {
+            this.downloadHandler = downloadHandler;
+            this.uploadHandler = uploadHandler;
+        }
+
+        public static UnityWebRequest Get(string uri)
+        {
+            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+        }
+
+        public static UnityWebRequest Put(string uri, byte[] bodyData)
+        {
+            return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+        }
+
+        public static UnityWebRequest Put(string uri, string bodyData)
+        {
+            return Put(uri, Encoding.UTF8.GetBytes(bodyData));
+        }
+
+        public void SetRequestHeader(string name, string value)
+        {
+            headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
+            headers.Add(new KeyValuePair<string, string>(name, value));
+        }
+
+        public string GetRequestHeader(string name)
+        {
+            foreach (var h in headers)
+                if (string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)) return h.Value;
+            return null;
+        }
+
+        // Starts the request at once on the thread pool; the body is taken from the upload handler now.
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (pending != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its method cannot be called again");
+            var message = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), url);
+            byte[] body = uploadHandler != null ? uploadHandler.data : null;
+            if (body != null)
+            {
+                message.Content = new ByteArrayContent(body);
+                message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType ?? "application/octet-stream");
+            }
+            foreach (var h in headers)
+            {
+                if (message.Headers.TryAddWithoutValidation(h.Key, h.Value)) continue;
+                if (message.Content != null)
+                {
+                    message.Content.Headers.Remove(h.Key);
+                    message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                }
+                // A content header (e.g. Content-Type) on a request without body is not sent.
+            }
+            int seconds = timeout > 0 && timeout < MaxWaitSeconds ? timeout : MaxWaitSeconds;
+            var client = Http.ClientFor(Environment.GetEnvironmentVariable("UNITY_HTTP_PROXY"));
+            pending = Task.Run(() => Http.Send(client, message, seconds));
+            return new UnityWebRequestAsyncOperation { webRequest = this };
+        }
+
+        public bool isDone
+        {
+            get
+            {
+                if (done) return true;
+                if (pending == null) return false;
+                // Send cancels itself after the timeout; the extra second only guards against a stuck task.
+                if (!pending.Wait(TimeSpan.FromSeconds(MaxWaitSeconds + 1)))
+                    Apply(new Response { failure = Result.ConnectionError, error = "Request timeout" });
+                else
+                    Apply(pending.Result);
+                return true;
+            }
+        }
+
+        void Apply(Response r)
+        {
+            done = true;
+            responseCode = r.code;
+            if (downloadHandler != null)
+            {
+                downloadHandler.received = r.body;
+                downloadHandler.isDone = true;
+            }
+            if (r.failure != Result.Success)
+            {
+                result = r.failure;
+                error = r.error;
+            }
+            else if (r.code >= 400)
+            {
+                result = Result.ProtocolError;
+                error = "HTTP/1.1 " + r.code + " " + r.reason;
+            }
+            else
+            {
+                result = Result.Success;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (disposeUploadHandlerOnDispose && uploadHandler != null) uploadHandler.Dispose();
+            if (disposeDownloadHandlerOnDispose && downloadHandler != null) downloadHandler.Dispose();
+        }
+
+        internal class Response
+        {
+            public Result failure = Result.Success;
+            public string error;
+            public long code;
+            public string reason;
+            public byte[] body;
+        }
+    }
+
+    // One shared HttpClient without proxy, and one per distinct UNITY_HTTP_PROXY value.
+    static class Http
+    {
+        static readonly object gate = new object();
+        static HttpClient direct;
+        static readonly Dictionary<string, HttpClient> proxied = new Dictionary<string, HttpClient>();
+
+        public static HttpClient ClientFor(string proxy)
+        {
+            lock (gate)
+            {
+                if (string.IsNullOrEmpty(proxy))
+                    return direct ?? (direct = Make(new HttpClientHandler { UseProxy = false }));
+                HttpClient client;
+                if (!proxied.TryGetValue(proxy, out client))
+                {
+                    client = Make(new HttpClientHandler { Proxy = new WebProxy(proxy), UseProxy = true });
+                    proxied[proxy] = client;
+                }
+                return client;
+            }
+        }
+
+        static HttpClient Make(HttpClientHandler handler)
+        {
+            return new HttpClient(handler) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+        }
+
+        public static async Task<UnityWebRequest.Response> Send(HttpClient client, HttpRequestMessage message, int seconds)
+        {
+            var r = new UnityWebRequest.Response();
+            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(seconds)))
+            using (message)
+            {
+                try
+                {
+                    using (var response = await client.SendAsync(message, cts.Token).ConfigureAwait(false))
+                    {
+                        r.code = (long)response.StatusCode;
+                        r.reason = response.ReasonPhrase;
+                        r.body = await response.Content.ReadAsByteArrayAsync(cts.Token).ConfigureAwait(false);
+                    }
+                }
+                catch (OperationCanceledException)
+                {
+                    r.failure = UnityWebRequest.Result.ConnectionError;
+                    r.error = "Request timeout";
+                }
+                catch (HttpRequestException e)
+                {
+                    r.failure = UnityWebRequest.Result.ConnectionError;
+                    if (e.HttpRequestError == HttpRequestError.NameResolutionError)
+                        r.error = "Cannot resolve destination host";
+                    else if (e.HttpRequestError == HttpRequestError.ConnectionError)
+                        r.error = "Cannot connect to destination host";
+                    else
+                        r.error = e.Message;
+                }
+                catch (Exception e)
+                {
+                    r.failure = UnityWebRequest.Result.ConnectionError;
+                    r.error = e.Message;
+                }
+            }
+            return r;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.Networking;
+
+    // The old web access class: the GET starts when it is made; `yield return www` waits for it.
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly UnityWebRequest request;
+
+        public WWW(string url)
+        {
+            request = UnityWebRequest.Get(url);
+            request.SendWebRequest();
+        }
+
+        public string url { get { return request.url; } }
+        public bool isDone { get { return request.isDone; } }
+        public override bool keepWaiting { get { return !isDone; } }
+
+        // Reading a result waits for it, as isDone does.
+        public string error { get { return isDone ? request.error : null; } }
+        public string text { get { return isDone ? request.downloadHandler.text : ""; } }
+        public byte[] bytes { get { return isDone ? (request.downloadHandler.data ?? new byte[0]) : new byte[0]; } }
+
+        public void Dispose() { request.Dispose(); }
+    }
+}

@@ -1,0 +1,129 @@
+// Part of the Unity engine stand-in: UnityEngine.SceneManagement (scenes built by registered builders).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        internal int handleValue;
+        internal string sceneName;
+        internal int index;
+
+        public int handle => handleValue;
+        public string name => sceneName ?? "";
+        public int buildIndex => index;
+        public bool isLoaded => SceneManager.IsLoaded(handleValue);
+        public bool IsValid() => handleValue != 0;
+        public int rootCount => Engine.Roots(handleValue).Count;
+        public GameObject[] GetRootGameObjects() => Engine.Roots(handleValue).ToArray();
+
+        public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
+        public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
+        public override bool Equals(object o) => o is Scene s && s.handleValue == handleValue;
+        public override int GetHashCode() => handleValue;
+    }
+
+    /// <summary>
+    /// Scenes are made by builders registered by name (index = registration order). A load waits for
+    /// the start of the next frame; a single load destroys every root object except DontDestroyOnLoad
+    /// ones, then runs the builder; Awake/OnEnable run once the builder is done.
+    /// </summary>
+    public static class SceneManager
+    {
+        static readonly List<string> names = new List<string>();
+        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static readonly List<Scene> loaded = new List<Scene>();
+        static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> requests = new List<(string, LoadSceneMode, AsyncOperation)>();
+        static Scene active;
+        static int nextHandle = 1;
+
+        public static void RegisterScene(string name, Action build)
+        {
+            if (!builders.ContainsKey(name)) names.Add(name);
+            builders[name] = build;
+        }
+
+        public static int sceneCount => loaded.Count;
+        public static int sceneCountInBuildSettings => names.Count;
+        public static Scene GetActiveScene() => active;
+
+        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
+        public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex, mode);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= names.Count)
+            {
+                Debug.LogError("Cannot load scene: Invalid scene index " + sceneBuildIndex);
+                return null;
+            }
+            return LoadSceneAsync(names[sceneBuildIndex], mode);
+        }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            if (sceneName == null || !builders.ContainsKey(sceneName))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                return null;
+            }
+            var op = new AsyncOperation();
+            requests.Add((sceneName, mode, op));
+            return op;
+        }
+
+        internal static int ActiveHandle => active.handleValue;
+        internal static bool IsLoaded(int handle) => loaded.Exists(s => s.handleValue == handle);
+
+        internal static Scene FromHandle(int handle)
+        {
+            if (handle == Engine.DontDestroyHandle) return new Scene { handleValue = handle, sceneName = "DontDestroyOnLoad", index = -1 };
+            foreach (Scene s in loaded) if (s.handleValue == handle) return s;
+            return default;
+        }
+
+        /// <summary>Runs the waiting loads, in order (one not allowed to activate holds back the rest).</summary>
+        internal static void ProcessLoads()
+        {
+            while (requests.Count > 0)
+            {
+                var r = requests[0];
+                if (!r.op.allowSceneActivation) { r.op.progressValue = 0.9f; return; }
+                requests.RemoveAt(0);
+                Load(r.name, r.mode);
+                r.op.done = true;
+            }
+        }
+
+        static void Load(string name, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (GameObject go in Engine.Roots(null))
+                    if (go.sceneHandle != Engine.DontDestroyHandle) Engine.DestroyNow(go);
+                loaded.Clear();
+            }
+            var scene = new Scene { handleValue = nextHandle++, sceneName = name, index = names.IndexOf(name) };
+            loaded.Add(scene);
+            Scene previous = active;
+            active = scene;
+            Time.LevelLoaded();
+            Engine.BeginPending();
+            try { Engine.Guard(builders[name], null); }
+            finally { Engine.EndPending(); }
+            if (mode == LoadSceneMode.Additive) active = previous;
+        }
+
+        internal static void ResetState()
+        {
+            loaded.Clear();
+            requests.Clear();
+            active = default;
+        }
+    }
+}
