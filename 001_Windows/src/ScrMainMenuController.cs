@@ -434,6 +434,7 @@ public class ScrMainMenuController : MonoBehaviour
         public void ShowPalce()
         {
             map.SetItem(true);
+            InitItems();
         }
         public void HidePalce()
         {

@@ -27,6 +27,7 @@ public class ScrSceneManager : MonoBehaviour
 
     public void ChangeScene(string _name)
     {
+        StartCoroutine(changeScene(_name));
     }
 
     IEnumerator changeScene(string _name)

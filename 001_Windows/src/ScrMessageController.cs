@@ -1,0 +1,66 @@
+/*
+ * The message window: a title, a text and a close button; the type picks the picture shown beside
+ * them (typeSprites in the order of type). Callers hand in shaped text. Every message is logged.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ScrMessageController : MonoBehaviour
+{
+    private static ScrMessageController _instance;
+    public static ScrMessageController Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = FindObjectOfType<ScrMessageController>();
+                if (_instance == null)
+                    _instance = new GameObject("ScrMessageController").AddComponent<ScrMessageController>();
+            }
+            return _instance;
+        }
+    }
+
+    public enum type
+    {
+        Normal,
+        Happy,
+        Amazing,
+        Nervous
+    }
+
+    public GameObject panel;
+    public Text title_txt;
+    public Text message_txt;
+    public Button close_btn;
+    public Image type_img;
+    public Sprite[] typeSprites;
+
+    void Awake()
+    {
+        _instance = this;
+        if (close_btn != null)
+            close_btn.onClick.AddListener(Close);
+    }
+
+    public void ShowMessage(string _title, string _text, type _type)
+    {
+        Debug.Log("Message (" + _type + "): " + _title + ": " + _text);
+        if (panel == null)
+            return;
+        if (title_txt != null)
+            title_txt.text = _title;
+        if (message_txt != null)
+            message_txt.text = _text;
+        if (type_img != null && typeSprites != null && (int)_type < typeSprites.Length)
+            type_img.sprite = typeSprites[(int)_type];
+        panel.SetActive(true);
+    }
+
+    public void Close()
+    {
+        if (panel != null)
+            panel.SetActive(false);
+    }
+}
