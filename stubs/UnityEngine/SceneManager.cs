@@ -90,7 +90,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Runs the waiting loads, in order (one not allowed to activate holds back the rest).</summary>
         internal static void ProcessLoads()
         {
-            while (requests.Count > 0)
+            // Loads asked for while these scenes load (in Awake) wait for the next frame, as in the engine.
+            for (int n = requests.Count; n > 0 && requests.Count > 0; n--)
             {
                 var r = requests[0];
                 if (!r.op.allowSceneActivation) { r.op.progressValue = 0.9f; return; }
