@@ -220,7 +220,7 @@ public class GameCenter : MonoBehaviour
 
         var userIn = new UserIn()
         {
-            UserName = SystemInfo.deviceUniqueIdentifier,
+            UserName = authentication.userName,
             TableName = gameName,
             Detail = detail
         };
@@ -281,6 +281,7 @@ public class GameCenter : MonoBehaviour
         switch (getUser.CallBack.Status)
         {
             case 0:
+                DataManager.value = getUser.Detail;
                 Application.LoadLevel(Application.loadedLevelName);
                 ScrMessageMiniController.Instance.ShowMessage("اطلاعات با موفقیت بارگذاری شد ", "", null);
                 break;
@@ -412,7 +413,7 @@ public class GameCenter : MonoBehaviour
         }
         a += result.UpPlayer.Length;
 
-        for (int b = lbUsers.Length - 1; b > a; b--)
+        for (int b = lbUsers.Length - 1; b >= a; b--)
         {
             lbUsers[b].gameObject.SetActive(false);
         }

@@ -129,7 +129,7 @@ public class LeaderBordController : MonoBehaviour
         userLB.EndTop = countShow;
         userLB.LimitPlayer = countShow/2;
 
-        var request = UnityWebRequest.Get(string.Format(url, countShow));
+        var request = UnityWebRequest.Get(string.Format(url, GameCenter.Base64Code(Newtonsoft.Json.JsonConvert.SerializeObject(userLB))));
         yield return request.SendWebRequest();
 
         if (request.error == null && request.downloadHandler.text != string.Empty)

@@ -52,7 +52,12 @@ namespace GameServer
         public void Start(int port)
         {
             var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
-            builder.WebHost.UseKestrelCore().ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port));
+            builder.WebHost.UseKestrelCore().ConfigureKestrel(o =>
+            {
+                o.Listen(IPAddress.Loopback, port);
+                // The cloud save travels Base64 in the query: allow request lines longer than the 8 KB default.
+                o.Limits.MaxRequestLineSize = o.Limits.MaxRequestHeadersTotalSize = 1 << 20;
+            });
             app = builder.Build();
             app.Run(HandleAsync);
             app.StartAsync().GetAwaiter().GetResult();

@@ -140,12 +140,10 @@ namespace UnityEngine.Networking
             foreach (var h in headers)
             {
                 if (message.Headers.TryAddWithoutValidation(h.Key, h.Value)) continue;
-                if (message.Content != null)
-                {
-                    message.Content.Headers.Remove(h.Key);
-                    message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                }
-                // A content header (e.g. Content-Type) on a request without body is not sent.
+                // A content header (e.g. Content-Type) on a request without body goes on empty content.
+                if (message.Content == null) message.Content = new ByteArrayContent(new byte[0]);
+                message.Content.Headers.Remove(h.Key);
+                message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
             int seconds = timeout > 0 && timeout < MaxWaitSeconds ? timeout : MaxWaitSeconds;
             var client = Http.ClientFor(Environment.GetEnvironmentVariable("UNITY_HTTP_PROXY"));
