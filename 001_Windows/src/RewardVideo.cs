@@ -39,6 +39,13 @@ public class RewardVideo : MonoBehaviour
         Adivery.AddListener(listener);
     }
 
+    void OnDestroy()
+    {
+        listener.OnError -= OnError;
+        listener.OnRewardedAdLoaded -= OnRewardedLoaded;
+        listener.OnRewardedAdClosed -= OnRewardedClosed;
+    }
+
 
     public void LoadAds()
     {

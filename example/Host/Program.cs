@@ -28,8 +28,8 @@ public static class GameHost
             SceneManager.RegisterScene(LoadingScene, BootScenes.BuildLoading);
         }
         SceneManager.RegisterScene("Story", StoryScene.Build);
-        SceneManager.RegisterScene(Helper.Data.mainMenuNameScene, MainMenuScene.Build);
-        SceneManager.RegisterScene(Helper.Data.hafarieNameScene, DigScene.Build);
+        SceneManager.RegisterScene(Helper.Data.mainMenuNameScene, () => { MainMenuScene.Build(); SceneExtras.Notification(); });
+        SceneManager.RegisterScene(Helper.Data.hafarieNameScene, () => { DigScene.Build(); SceneExtras.ColorVolumes(); });
         Resources.RegisterPrefab(BootScenes.LoadingManagerPrefab, () =>
         {
             GameObject prefab = BootScenes.LoadingManager(false);

@@ -22,7 +22,7 @@ public sealed class GameRun : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Console.SetOut(log);
         EngineLoop.Reset();
-        typeof(Helper.Data).TypeInitializer.Invoke(null, null);
+        foreach (Type type in typeof(Helper.Data).Assembly.GetTypes()) ResetStatics(type);
         GameHost.RegisterScenes();
         if (scene != null) Load(scene);
     }
@@ -43,6 +43,24 @@ public sealed class GameRun : IDisposable
     }
 
     public string Log => log.ToString();
+
+    /// <summary>
+    /// Gives a game type's statics the values of a fresh run (singletons, events such as
+    /// TouchManager's click listeners, Helper.Data): each field its default, then the static
+    /// initializer again (reflection's TypeInitializer.Invoke does nothing on .NET 10).
+    /// </summary>
+    static void ResetStatics(Type type)
+    {
+        if (type.ContainsGenericParameters) return;
+        foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+        if (type.TypeInitializer == null) return;
+        var reset = new System.Reflection.Emit.DynamicMethod("Reset", null, Type.EmptyTypes, type.Module, true);
+        var il = reset.GetILGenerator();
+        il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+        il.Emit(System.Reflection.Emit.OpCodes.Ret);
+        reset.Invoke(null, null);
+    }
 
     public T Get<T>(string path) where T : Component
     {
