@@ -65,7 +65,7 @@ public class ItemLevelUpController : MonoBehaviour
                 nowLevel + 1);
             
             SetShow();
-            ScrMainMenuController.Instance.SetParam();
+            Save();
             GameAnalytics.NewDesignEvent("PowerUps:"+DataManagerName, 1f);
             ir.metrix.unity.Metrix.NewEvent("PowerUps:" + DataManagerName);
         }
@@ -80,9 +80,9 @@ public class ItemLevelUpController : MonoBehaviour
     }
     void Save()
     {
-        ScrMainMenuController.Instance.SetParam();
         DataManager.SetInt("Level_" + DataManagerName + Helper.Data.indexPlace, nowLevel);
         DataManager.SetFloat(DataManagerName + Helper.Data.indexPlace, levels[nowLevel].count);
+        ScrMainMenuController.Instance.SetParam();
     }
     [ContextMenu("Reset")]
     public void ResetData()

@@ -9,7 +9,7 @@ public class SelectMineManager : MonoBehaviour
     public Transform itemPool;
 
 
-    private int countMineis;
+    private int countMineis = 1;
 
     private SelectMineController[] items;
     public Underground underGround;

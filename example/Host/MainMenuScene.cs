@@ -235,6 +235,15 @@ public static class MainMenuScene
             MapManager map = Area(a, world.transform, towerTutorial);
             menu.Mines[a] = AreaSelector(a, selector.transform, menu, map, itemUis);
         }
+        // The area view's buttons show and hide with the open area (MapManager.SetItem).
+        string[] areaButtons = { "Back", "Minies", "Invertory", "Items", "PowerUps" };
+        foreach (ScrMainMenuController.Mine mine in menu.Mines)
+        {
+            var show = new System.Collections.Generic.List<GameObject> { mine.map.gameObject };
+            foreach (string n in areaButtons) show.Add(buttons.Find(n).gameObject);
+            mine.map.itemShow = show.ToArray();
+        }
+        foreach (string n in areaButtons) buttons.Find(n).gameObject.SetActive(false);
 
         Online(ui, gameCenter, buttons);
         Shop(ui, shop, wallet, buttons);
@@ -430,7 +439,8 @@ public static class MainMenuScene
     // ---- the selector entry of an area and its ScrMainMenuController.Mine ----
     static ScrMainMenuController.Mine AreaSelector(int a, Transform selector, ScrMainMenuController menu, MapManager map, ItemUi[] itemUis)
     {
-        Button enter = B.Button("Area" + a, selector, () => menu.LoadPlace(a));
+        // The Lock overlay lies over the area's button: a press reaches it only while the area is open.
+        Button enter = B.Button("Area" + a, selector, () => { if (!menu.Mines[a].lockArea.activeSelf) menu.LoadPlace(a); });
         Transform t = enter.transform;
         var mine = new ScrMainMenuController.Mine
         {
@@ -692,6 +702,8 @@ public static class MainMenuScene
         center.lbpanel = Panel("LeaderBoard", ui, false);
         Transform lb = center.lbpanel.transform;
         center.countShow = 10;
+        // The table the scores go to: the one LeaderBordController reads.
+        center.gameName = "ObnezoDig";
         center.categories = new CategoryLBController[3];
         int[] limits = { 0, 1000, 10000, 1000000000 };
         for (int i = 0; i < 3; i++)
@@ -706,8 +718,9 @@ public static class MainMenuScene
         }
         center.lbParent = Node("Users", lb);
         center.changePageAnimator = center.lbParent.gameObject.AddComponent<Animator>();
-        center.lbUsers = new ScoreShowController[center.countShow];
-        for (int i = 0; i < center.countShow; i++) center.lbUsers[i] = ScoreRow("User" + i, center.lbParent);
+        // ShowLimit fills up to countShow / 2 rows before the player's own row and as many after it.
+        center.lbUsers = new ScoreShowController[center.countShow + 1];
+        for (int i = 0; i < center.lbUsers.Length; i++) center.lbUsers[i] = ScoreRow("User" + i, center.lbParent);
         center.scoreShow = ScoreRow("Me", lb);
         center.showMyRank = B.Button("MyRank", lb, center.ShowLimit);
         center.showBestRank = B.Button("BestRank", lb, center.ShowTop);
