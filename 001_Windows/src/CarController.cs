@@ -250,7 +250,7 @@ public class CarController : MonoBehaviour
         if(!levels[levelTower].lastLevel)
         {
 
-            levels[levelTower].Upgrade(CurrencyNeeded, () => { ShowUpgradePanel(); sumLevel++;  });
+            levels[levelTower].Upgrade(CurrencyNeeded, () => { sumLevel++; ShowUpgradePanel();  });
             
         }
         else

@@ -390,9 +390,9 @@ public class FactoryController : MonoBehaviour
         }
         else if (cantRemove > 0)
         {
-            countReadyItem -= cantRemove;
             ScrMessageMiniController.Instance.ShowMessage("انبار پر است", "ارتقا ظرفیت", ScrMainMenuController.Instance.nowmap.storeRoom.ShowUpgradePanel);
             ScrMainMenuController.Instance.nowmap.addItem.Add(countReadyItem - cantRemove, transform.position, ScrMainMenuController.Instance.nowmap.storeRoom.transform.position, iconItemMaked);
+            countReadyItem = cantRemove;
             SetPanel();
             ChekWork();
         }

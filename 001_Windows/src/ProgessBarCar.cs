@@ -207,7 +207,7 @@ public class ProgessBarCar : MonoBehaviour
         {
             if(typeCurrency.count != ((_time/60)+1)*Helper.Data.PriceOneMin)
             {
-                typeCurrency.count = 1;
+                typeCurrency.count = ((_time/60)+1)*Helper.Data.PriceOneMin;
                 priceFastTravel_txt.text = typeCurrency.count.ToString();
             }
         }
@@ -228,7 +228,7 @@ public class ProgessBarCar : MonoBehaviour
             ZalsaZa.DataManager.DataManager.SetInt("CarTou",1);
             ScrCurrencyManager.Instance.UseCurrency(typeCurrency);
 
-            CarController.Instance.FastTravel();
+            ScrMainMenuController.Instance.nowmap.car.FastTravel();
             ShowFastTravel(false);
 
             GameAnalyticsSDK.GameAnalytics.NewDesignEvent("SpeedUp:Car", 1f);

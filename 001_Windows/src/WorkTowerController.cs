@@ -116,7 +116,7 @@ public class WorkTowerController : MonoBehaviour
             ScrMainMenuController.Instance.upgradeFactoryPanel.Show(nameShow, iconFirstTower, sumLevel, true,
                         0, (int)factoryLvls.speedMakeOn, (int)factoryLvls.speedMakeMaxOn
                         , 0, factoryLvls.capecityItem, factoryLvls.capecityMaxItem,
-                        factoryLvls.priceUpgrade, BuyFirstTower, 0, true, disable, countMine.ToString()+"/"+ factoryLvls.needToBuy.count.ToString());
+                        factoryLvls.priceBuy.count, BuyFirstTower, 0, true, disable, countMine.ToString()+"/"+ factoryLvls.needToBuy.count.ToString());
         }
         else
         {
@@ -243,7 +243,6 @@ public class WorkTowerController : MonoBehaviour
         {
             ScrMessageMiniController.Instance.ShowMessage("انبار پر است", "ارتقا ظرفیت",
                 ScrMainMenuController.Instance.nowmap.storeRoom.ShowUpgradePanel);
-            return;
         }
 
         ScrMainMenuController.Instance.nowmap.addItem.Add(countReadyItem - stat
