@@ -990,6 +990,7 @@ public class GameManager : MonoBehaviour
                         Move(typeAnimtionMove.normal, () =>
                         {
                             GiveReward(targetRow, targetCulomn);
+                            ChekDown(x + 1, y);
                         });
                     }
                     else if (typeMove == TypeMove.Down || (Graids[x, y].nardebonExist && x - _row != 0))
@@ -1040,7 +1041,7 @@ public class GameManager : MonoBehaviour
                 }
                 Graids[_row, _culomn].AllowOn = true;
                 Graids[_row, _culomn].On = true;
-                Graids[_row, _culomn].srOtherType.gameObject.SetActive(false);
+                Graids[_row, _culomn].srOtherType.enabled = false;
                 dynamitParticle_Ani.transform.position = Graids[_row, _culomn].transform.position;
                 dynamitParticle_Ani.SetTrigger("Open");
                 Graids[_row, _culomn].alloMoveEnemy = true;
@@ -1571,7 +1572,7 @@ public class GameManager : MonoBehaviour
     {
         if (ScrCurrencyManager.Instance.ChekCount(18, 1))
         {
-            if (Mathf.Abs(nowLigth - Data.firstCountLigth) > Data.firstCountLigth *0.1f)
+            if (Mathf.Abs(nowLigth - Data.FillcountLigth) > Data.FillcountLigth *0.1f)
             {
                 nowLigth = Data.firstCountLigth + Data.firstCountLigth * DataManager.GetFloat("LIGTH" + Data.indexPlace, 0);
                 if (fillLigthEffect != null)

@@ -534,6 +534,8 @@ public class ScrMainMenuController : MonoBehaviour
                 pockets[a].Init();
             }
             nowpocket.SetSelect(true);
+            Helper.Data.indexpocket = numberPocket;
+            Helper.Data.levelUpPotckt = nowpocket.numberLvl > 0;
         }
     }
     [Serializable]

@@ -183,7 +183,8 @@ public static class DigScene
         gm.moveSpeedKandekary = 1.5f;
         gm.ladderPos = ladderPos;
         gm.ladderAni = ladder.GetComponent<Animator>();
-        // The entrance: second row (DamageO2 throws for row 0: Math.Clamp(_, 1, 0)), a column every map has.
+        // The entrance: second row, under the maps' stone top row (the code never stands on row 0:
+        // DamageO2's Math.Clamp(_, 1, 0) throws there and a saved row 0 reads as "not saved"), a column every map has.
         gm.x = 1;
         gm.y = 3;
         gm.allowAtack = true;

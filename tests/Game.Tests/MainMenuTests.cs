@@ -250,6 +250,7 @@ public class MainMenuTests
         Assert.Equal("1", Text(g, "Canvas/Items/Pocket1/Level"));
         Assert.True(On("Canvas/Items/Pocket1/Selected"));
         Assert.False(On("Canvas/Items/Pocket0/Selected"));
+        Assert.Equal(1, Helper.Data.indexpocket);
         // No coins left: the next level is not bought.
         g.Run("press Canvas/Items/Heart/Upgrade");
         Assert.Equal("2", Text(g, "Canvas/Items/Heart/Level"));
