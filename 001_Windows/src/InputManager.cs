@@ -13,8 +13,6 @@ public class InputManager : MonoBehaviour
             if (_instance == null)
             {
                 _instance = FindObjectOfType<InputManager>();
-                if (_instance == null)
-                    _instance = new GameObject("InputManager").AddComponent<InputManager>();
             }
             return _instance;
         }

@@ -12,7 +12,6 @@ public class ItemProgesController : MonoBehaviour
     public void SetValue(float _now, float _max)
     {
         fill_img.fillAmount = _max > 0 ? Mathf.Clamp01(_now / _max) : 0;
-        if (value_txt != null)
-            value_txt.text = _now + "/" + _max;
+        value_txt.text = _now + "/" + _max;
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Shakes the camera (target, by default the main camera) for a while, by an offset that is taken
+ * Shakes the camera (target) for a while, by an offset that is taken
  * away again each frame, so the camera's own movement goes on and it ends where it would be.
  */
 using UnityEngine;
@@ -14,8 +14,6 @@ public class QuakeManager : MonoBehaviour
             if (_instance == null)
             {
                 _instance = FindObjectOfType<QuakeManager>();
-                if (_instance == null)
-                    _instance = new GameObject("QuakeManager").AddComponent<QuakeManager>();
             }
             return _instance;
         }
@@ -33,15 +31,11 @@ public class QuakeManager : MonoBehaviour
 
     public void SetQuake(float _time)
     {
-        if (target == null)
-            target = Camera.main.transform;
         timeLeft = _time;
     }
 
     void LateUpdate()
     {
-        if (target == null)
-            return;
         target.localPosition -= offset;
         offset = Vector3.zero;
         if (timeLeft > 0)

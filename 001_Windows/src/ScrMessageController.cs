@@ -15,8 +15,6 @@ public class ScrMessageController : MonoBehaviour
             if (_instance == null)
             {
                 _instance = FindObjectOfType<ScrMessageController>();
-                if (_instance == null)
-                    _instance = new GameObject("ScrMessageController").AddComponent<ScrMessageController>();
             }
             return _instance;
         }
@@ -40,27 +38,20 @@ public class ScrMessageController : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        if (close_btn != null)
-            close_btn.onClick.AddListener(Close);
+        close_btn.onClick.AddListener(Close);
     }
 
     public void ShowMessage(string _title, string _text, type _type)
     {
         Debug.Log("Message (" + _type + "): " + _title + ": " + _text);
-        if (panel == null)
-            return;
-        if (title_txt != null)
-            title_txt.text = _title;
-        if (message_txt != null)
-            message_txt.text = _text;
-        if (type_img != null && typeSprites != null && (int)_type < typeSprites.Length)
-            type_img.sprite = typeSprites[(int)_type];
+        title_txt.text = _title;
+        message_txt.text = _text;
+        type_img.sprite = typeSprites[(int)_type];
         panel.SetActive(true);
     }
 
     public void Close()
     {
-        if (panel != null)
-            panel.SetActive(false);
+        panel.SetActive(false);
     }
 }

@@ -18,8 +18,6 @@ public class ScrMessageMiniController : MonoBehaviour
             if (_instance == null)
             {
                 _instance = FindObjectOfType<ScrMessageMiniController>();
-                if (_instance == null)
-                    _instance = new GameObject("ScrMessageMiniController").AddComponent<ScrMessageMiniController>();
             }
             return _instance;
         }
@@ -30,7 +28,6 @@ public class ScrMessageMiniController : MonoBehaviour
     public Button action_btn;
     public Text action_txt;
     public float showTime = 3;
-    private Coroutine hide;
 
     void Awake()
     {
@@ -40,45 +37,31 @@ public class ScrMessageMiniController : MonoBehaviour
     public void ShowMessage(string _text, string _buttonText = "", UnityAction _action = null)
     {
         Debug.Log("Message: " + _text + (string.IsNullOrEmpty(_buttonText) ? "" : " [" + _buttonText + "]"));
-        if (panel == null)
-            return;
-        if (message_txt != null)
-            message_txt.text = Fa.faConvert(_text);
-        if (action_btn != null)
+        message_txt.text = Fa.faConvert(_text);
+        action_btn.gameObject.SetActive(!string.IsNullOrEmpty(_buttonText));
+        action_txt.text = Fa.faConvert(_buttonText);
+        action_btn.onClick.RemoveAllListeners();
+        action_btn.onClick.AddListener(() =>
         {
-            action_btn.gameObject.SetActive(!string.IsNullOrEmpty(_buttonText));
-            if (action_txt != null)
-                action_txt.text = Fa.faConvert(_buttonText);
-            action_btn.onClick.RemoveAllListeners();
-            action_btn.onClick.AddListener(() =>
-            {
-                // Closed first, so a message the action shows stays open.
-                Close();
-                if (_action != null)
-                    _action();
-            });
-        }
+            // Closed first, so a message the action shows stays open.
+            Close();
+            if (_action != null)
+                _action();
+        });
         panel.SetActive(true);
-        if (hide != null)
-            StopCoroutine(hide);
-        hide = StartCoroutine(hideAfter());
+        StopCoroutine("hideAfter");
+        StartCoroutine("hideAfter");
     }
 
     IEnumerator hideAfter()
     {
         yield return new WaitForSecondsRealtime(showTime);
-        hide = null;
-        Close();
+        panel.SetActive(false);
     }
 
     public void Close()
     {
-        if (hide != null)
-        {
-            StopCoroutine(hide);
-            hide = null;
-        }
-        if (panel != null)
-            panel.SetActive(false);
+        StopCoroutine("hideAfter");
+        panel.SetActive(false);
     }
 }

@@ -13,8 +13,6 @@ public class ScrSoundController : MonoBehaviour
             if (_instance == null)
             {
                 _instance = FindObjectOfType<ScrSoundController>();
-                if (_instance == null)
-                    _instance = new GameObject("ScrSoundController").AddComponent<ScrSoundController>();
             }
             return _instance;
         }
@@ -46,13 +44,11 @@ public class ScrSoundController : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        if (source == null)
-            source = gameObject.AddComponent<AudioSource>();
     }
 
     public void Play(NameClip _name)
     {
-        if (!AllowPlay || clips == null || (int)_name >= clips.Length || clips[(int)_name] == null)
+        if (!AllowPlay)
             return;
         source.clip = clips[(int)_name];
         source.Play();

@@ -78,7 +78,7 @@ public static class Build
         }
         if (label != null)
         {
-            Text(("Label"), go.transform, label);
+            Text("Label", go.transform, label);
         }
         return b;
     }
@@ -117,16 +117,22 @@ public static class Build
         return (Sprite)Asset(typeof(Sprite), name);
     }
 
+    /// <summary>One blank clip per ScrSoundController.NameClip, in its order (the sound controller's clips).</summary>
+    public static AudioClip[] SoundClips()
+    {
+        string[] names = Enum.GetNames(typeof(ScrSoundController.NameClip));
+        AudioClip[] clips = new AudioClip[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            clips[i] = (AudioClip)Asset(typeof(AudioClip), names[i]);
+        }
+        return clips;
+    }
+
     /// <summary>A blank asset object (Sprite, AudioClip, ...) of type t named name, or null when it cannot be made.</summary>
     public static UnityEngine.Object Asset(Type t, string name)
     {
         if (t.IsAbstract) return null;
-        if (typeof(ScriptableObject).IsAssignableFrom(t))
-        {
-            ScriptableObject so = ScriptableObject.CreateInstance(t);
-            so.name = name;
-            return so;
-        }
         ConstructorInfo c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
         if (c == null) return null;
         UnityEngine.Object o = (UnityEngine.Object)c.Invoke(null);

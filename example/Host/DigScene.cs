@@ -27,12 +27,7 @@ public static class DigScene
         // ---- per-scene managers ----
         ScrSoundController sound = global::Build.Obj("SoundController", null, typeof(AudioSource), typeof(ScrSoundController)).GetComponent<ScrSoundController>();
         sound.source = sound.GetComponent<AudioSource>();
-        string[] clipNames = System.Enum.GetNames(typeof(ScrSoundController.NameClip));
-        sound.clips = new AudioClip[clipNames.Length];
-        for (int i = 0; i < clipNames.Length; i++)
-        {
-            sound.clips[i] = (AudioClip)global::Build.Asset(typeof(AudioClip), clipNames[i]);
-        }
+        sound.clips = global::Build.SoundClips();
 
         GameObject inventoryObj = global::Build.Obj("Inventory", null, typeof(InventoryController));
 
@@ -200,9 +195,6 @@ public static class DigScene
         gm.countDamageO2ByClick = 2;
         gm.kharposht = kharposht;
         gm.source = mahdiyar.GetComponent<AudioSource>();
-        gm.footClip = (AudioClip)global::Build.Asset(typeof(AudioClip), "Foot");
-        gm.breathingClip = (AudioClip)global::Build.Asset(typeof(AudioClip), "Breathing");
-        gm.kandekaryClip = (AudioClip)global::Build.Asset(typeof(AudioClip), "Kandekary");
         gm.Pockets = pockets;
         gm.toutorialObj = tutorial;
 

@@ -45,7 +45,7 @@ public static class MainMenuScene
     /// <summary>
     /// Builds the scene. Roots: MainCamera, Canvas (the UI), Managers (Currency, Inventory, Input,
     /// Touch, Sound, GameCenter, Shop, ChekVersion), MainMenu (ScrMainMenuController), World
-    /// (Mahdiyar and Area0..2 with their buildings), EventSystem (taps on the ground).
+    /// (Mahdiyar and Area0..2 with their buildings).
     /// </summary>
     public static void Build()
     {
@@ -63,9 +63,7 @@ public static class MainMenuScene
         TouchManager touch = B.Add<TouchManager>(managers, "Touch");
         ScrSoundController sound = B.Add<ScrSoundController>(managers, "Sound");
         sound.source = sound.gameObject.AddComponent<AudioSource>();
-        string[] clipNames = Enum.GetNames(typeof(ScrSoundController.NameClip));
-        sound.clips = new AudioClip[clipNames.Length];
-        for (int i = 0; i < clipNames.Length; i++) sound.clips[i] = (AudioClip)B.Asset(typeof(AudioClip), clipNames[i]);
+        sound.clips = B.SoundClips();
         GameCenter gameCenter = B.Add<GameCenter>(managers, "GameCenter");
         ShopHelper shop = B.Add<ShopHelper>(managers, "Shop");
         ChekVersion chekVersion = B.Add<ChekVersion>(managers, "ChekVersion");
@@ -263,21 +261,18 @@ public static class MainMenuScene
         chekVersion.updateSingle_btn = B.Button("Update", chekVersion.oneButton.transform);
 
         // The engine's input module: a tap reaches the ground unless a page covers it.
-        GameObject events = B.Obj("EventSystem", null, typeof(EventSystem), typeof(GroundInput));
-        GroundInput input = events.GetComponent<GroundInput>();
-        input.ground = ground.GetComponent<EventTrigger>();
-        input.covers = new[] { selector, menu.invertoryPanel, itemsPage, powerUps, menu.fillO2_Page,
+        ground.AddComponent<ScreenTouch>().covers = new[] { selector, menu.invertoryPanel, itemsPage, powerUps, menu.fillO2_Page,
             menu.upgradeFactoryPanel.gameObject, menu.upgradeStoreRoomPanel.gameObject, unlock.gameObject,
             menu.mineSelector.gameObject, menu.sellPage.gameObject, menu.pageRate, wallet.shopPage,
             gameCenter.lbpanel, gameCenter.authentication.selectPanel, gameCenter.authentication.logInPanel,
             gameCenter.authentication.registerInPanel, chekVersion.panel, message.panel };
 
         // Tutorials are optional (null-checked): the rows, pages and towers without one keep none.
-        foreach (GameObject root in new[] { camera, managers, menuRoot, world, canvas, events })
+        foreach (GameObject root in new[] { camera, managers, menuRoot, world, canvas })
         {
             Placeholders.Fill(root, "tutorial");
         }
-        foreach (GameObject root in new[] { camera, canvas, managers, menuRoot, world, events })
+        foreach (GameObject root in new[] { camera, canvas, managers, menuRoot, world })
         {
             root.SetActive(true);
         }
@@ -866,41 +861,5 @@ public static class MainMenuScene
         bar.full_show = B.Image("Full", bar.transform);
         bar.empety_show = B.Image("Empty", bar.transform);
         return bar;
-    }
-
-    /// <summary>
-    /// Plays the engine's input module for the main menu's world: a tap's pointer down and up go to
-    /// the full-screen ground (Canvas/Ground) unless an open page lies over it, as the raycast would find.
-    /// </summary>
-    class GroundInput : MonoBehaviour
-    {
-        public EventTrigger ground;
-        public GameObject[] covers;
-        PointerEventData pressed;
-
-        void Update()
-        {
-            if (Input.GetMouseButtonDown(0) && ground != null && ground.isActiveAndEnabled && !Covered())
-            {
-                pressed = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressPosition = Input.mousePosition, pointerPress = ground.gameObject };
-                ground.OnPointerDown(pressed);
-            }
-            if (Input.GetMouseButtonUp(0) && pressed != null)
-            {
-                PointerEventData e = pressed;
-                pressed = null;
-                e.position = Input.mousePosition;
-                if (ground != null) ground.OnPointerUp(e);
-            }
-        }
-
-        bool Covered()
-        {
-            foreach (GameObject cover in covers)
-            {
-                if (cover != null && cover.activeInHierarchy) return true;
-            }
-            return false;
-        }
     }
 }

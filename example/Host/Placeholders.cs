@@ -30,14 +30,10 @@ public static class Placeholders
         {
             if (holder == null)
             {
-                holder = root.transform.Find("_placeholders");
-                if (holder == null)
-                {
-                    GameObject h = new GameObject("_placeholders");
-                    h.SetActive(false);
-                    h.transform.SetParent(root.transform, false);
-                    holder = h.transform;
-                }
+                GameObject h = new GameObject("_placeholders");
+                h.SetActive(false);
+                h.transform.SetParent(root.transform, false);
+                holder = h.transform;
             }
             return holder;
         };

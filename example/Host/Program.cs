@@ -12,21 +12,13 @@ public static class GameHost
     public const string LoadingScene = "Loading";
 
     /// <summary>
-    /// Registers every scene (boot first, so it is index 0; then the other boot scene, Story,
-    /// MainMenu and the dig scene) and the prefabs the code loads through Resources.Load.
+    /// Registers every scene (the two boot scenes, Story, MainMenu and the dig scene) and the
+    /// prefab the code loads through Resources.Load.
     /// </summary>
-    public static void RegisterScenes(string boot = BootScene)
+    public static void RegisterScenes()
     {
-        if (boot == LoadingScene)
-        {
-            SceneManager.RegisterScene(LoadingScene, BootScenes.BuildLoading);
-            SceneManager.RegisterScene(BootScene, BootScenes.BuildBoot);
-        }
-        else
-        {
-            SceneManager.RegisterScene(BootScene, BootScenes.BuildBoot);
-            SceneManager.RegisterScene(LoadingScene, BootScenes.BuildLoading);
-        }
+        SceneManager.RegisterScene(BootScene, BootScenes.BuildBoot);
+        SceneManager.RegisterScene(LoadingScene, BootScenes.BuildLoading);
         SceneManager.RegisterScene("Story", StoryScene.Build);
         SceneManager.RegisterScene(Helper.Data.mainMenuNameScene, () => { MainMenuScene.Build(); SceneExtras.Notification(); });
         SceneManager.RegisterScene(Helper.Data.hafarieNameScene, () => { DigScene.Build(); SceneExtras.ColorVolumes(); });
@@ -42,7 +34,7 @@ public static class GameHost
     public static void Main(string[] args)
     {
         string boot = args.Length > 0 ? args[0] : BootScene;
-        RegisterScenes(boot);
+        RegisterScenes();
         SceneManager.LoadScene(boot);
         EngineLoop.RunConsole(Console.In, Console.Out);
     }

@@ -1,16 +1,18 @@
 // Plays the engine's input module for a full-screen touch panel: a mouse press anywhere on the
 // screen (the tap and swipe commands) reaches this object's pointer handlers (its EventTrigger)
-// as a finger on the panel would: pointer down, then pointer up and click.
+// as a finger on the panel would: pointer down, then pointer up and click. A press goes elsewhere
+// (nowhere here) while one of covers, the pages lying over the panel, is open.
 using UnityEngine;
 using UnityEngine.EventSystems;
 
 public class ScreenTouch : MonoBehaviour
 {
+    public GameObject[] covers = new GameObject[0];
     PointerEventData pointer;
 
     void Update()
     {
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(0) && !Covered())
         {
             pointer = new PointerEventData(EventSystem.current);
             pointer.button = PointerEventData.InputButton.Left;
@@ -31,5 +33,14 @@ public class ScreenTouch : MonoBehaviour
             foreach (IPointerClickHandler h in GetComponents<IPointerClickHandler>())
                 h.OnPointerClick(e);
         }
+    }
+
+    bool Covered()
+    {
+        foreach (GameObject cover in covers)
+        {
+            if (cover != null && cover.activeInHierarchy) return true;
+        }
+        return false;
     }
 }

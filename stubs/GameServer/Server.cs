@@ -95,8 +95,7 @@ namespace GameServer
                 case "/api/getscore": return Json(GetScore(Value<UserIn>(query)));
                 case "/api/setdetail": return Json(SetDetail(Value<UserIn>(query)));
                 case "/api/getdetail": return Json(GetDetail(Value<UserIn>(query)));
-                case "/api/leaderbord": return Json(LeaderBord(Value<UserInLB>(query), false));
-                case "/api/leaderbordlimit": return Json(LeaderBord(Value<UserInLB>(query), true));
+                case "/api/leaderbordlimit": return Json(LeaderBord(Value<UserInLB>(query)));
                 case "/api/chekversion": return Json(ChekVersion());
                 default: return "ok";
             }
@@ -181,11 +180,11 @@ namespace GameServer
             }
         }
 
-        // Players of the table's column (with limit: those whose score is in [MinScore, MaxScore)),
+        // Players of the table's column whose score is in [MinScore, MaxScore),
         // ranked by score, highest first. TopPalyer: ranks StartTop..EndTop. Player: the asking user.
         // DownPlayer: up to LimitPlayer players ranked just before the user, UpPlayer: just after,
         // each in rank order, so DownPlayer, Player, UpPlayer read as one stretch of the board.
-        LeaderboardOut LeaderBord(UserInLB q, bool limit)
+        LeaderboardOut LeaderBord(UserInLB q)
         {
             var empty = new UserOutLB[0];
             if (q == null || string.IsNullOrEmpty(q.NameColumn))
@@ -195,7 +194,7 @@ namespace GameServer
             {
                 scores.TryGetValue((q.TableName, q.NameColumn), out var column);
                 board = (column ?? new Dictionary<string, int>())
-                    .Where(p => !limit || (p.Value >= q.MinScore && p.Value < q.MaxScore))
+                    .Where(p => p.Value >= q.MinScore && p.Value < q.MaxScore)
                     .OrderByDescending(p => p.Value).ThenBy(p => p.Key, StringComparer.Ordinal)
                     .Select((p, i) => new UserOutLB { UserName = p.Key, Score = p.Value, Rank = i + 1 })
                     .ToList();
@@ -256,7 +255,6 @@ namespace GameServer
         {
             public string UserName;
             public string Password;
-            public string Email;
             public string TableName;
             public string NameColumn;
             public string Detail;

@@ -63,7 +63,7 @@ namespace AdiveryUnity
         static void RaiseError(string placementId, string reason)
         {
             Console.WriteLine($"Adivery: error {placementId}: {reason}");
-            var error = new AdiveryError(placementId, reason);
+            var error = new AdiveryError();
             foreach (var l in listeners.ToArray())
                 l.RaiseError(error);
         }
@@ -94,14 +94,6 @@ namespace AdiveryUnity
 
     public class AdiveryError
     {
-        public string PlacementId { get; }
-        public string Reason { get; }
-
-        public AdiveryError(string placementId, string reason)
-        {
-            PlacementId = placementId;
-            Reason = reason;
-        }
     }
 
     public class BannerAd

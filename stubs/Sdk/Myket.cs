@@ -67,11 +67,9 @@ namespace MyketPlugin
                 MyketIABEventManager.RaisePurchaseFailed("Billing service is not bound");
             else if (!Paid)
                 MyketIABEventManager.RaisePurchaseFailed($"Payment for {sku} was not completed");
-            else if (owned.Exists(p => p.ProductId == sku))
-                MyketIABEventManager.RaisePurchaseFailed($"Item {sku} is already owned");
             else
             {
-                var purchase = new MyketPurchase(sku, Guid.NewGuid().ToString("N"), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                var purchase = new MyketPurchase(sku);
                 owned.Add(purchase);
                 MyketIABEventManager.RaisePurchaseSucceeded(purchase);
             }
@@ -173,17 +171,13 @@ namespace MyketPlugin
     public class MyketPurchase
     {
         public string ProductId { get; private set; }
-        public string OrderId { get; private set; }
-        public long PurchaseTime { get; private set; }
 
-        public MyketPurchase(string productId, string orderId, long purchaseTime)
+        public MyketPurchase(string productId)
         {
             ProductId = productId;
-            OrderId = orderId;
-            PurchaseTime = purchaseTime;
         }
 
-        public override string ToString() => $"<MyketPurchase> ProductId: {ProductId}, OrderId: {OrderId}, PurchaseTime: {PurchaseTime}";
+        public override string ToString() => $"<MyketPurchase> ProductId: {ProductId}";
     }
 
     public class MyketSkuInfo

@@ -154,7 +154,6 @@ namespace UnityEngine
 
         static void Key(KeyCode key)
         {
-            Input.KeyDown(key);
             Frame();
             Input.KeyUp(key);
             Frame();

@@ -25,8 +25,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public bool isDone { get; internal set; }
-
         public virtual void Dispose() { }
     }
 
@@ -37,7 +35,6 @@ namespace UnityEngine.Networking
         internal byte[] raw;
 
         public byte[] data { get { return raw; } }
-        public string contentType { get; set; }
 
         public virtual void Dispose() { }
     }
@@ -49,7 +46,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
+        internal UnityWebRequest webRequest;
 
         // Blocks (real time, bounded by the request's timeout) until the response has arrived,
         // so a coroutine waiting on it resumes on the next frame whatever the network's speed.
@@ -71,7 +68,6 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; }
-        public int timeout { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
@@ -79,11 +75,6 @@ namespace UnityEngine.Networking
 
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
-
-        public UnityWebRequest() { method = kHttpVerbGET; }
 
         public UnityWebRequest(string url, string method)
         {
@@ -119,13 +110,6 @@ namespace UnityEngine.Networking
             headers.Add(new KeyValuePair<string, string>(name, value));
         }
 
-        public string GetRequestHeader(string name)
-        {
-            foreach (var h in headers)
-                if (string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)) return h.Value;
-            return null;
-        }
-
         // Starts the request at once on the thread pool; the body is taken from the upload handler now.
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -135,7 +119,7 @@ namespace UnityEngine.Networking
             if (body != null)
             {
                 message.Content = new ByteArrayContent(body);
-                message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType ?? "application/octet-stream");
+                message.Content.Headers.TryAddWithoutValidation("Content-Type", "application/octet-stream");
             }
             foreach (var h in headers)
             {
@@ -145,9 +129,8 @@ namespace UnityEngine.Networking
                 message.Content.Headers.Remove(h.Key);
                 message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
-            int seconds = timeout > 0 && timeout < MaxWaitSeconds ? timeout : MaxWaitSeconds;
             var client = Http.ClientFor(Environment.GetEnvironmentVariable("UNITY_HTTP_PROXY"));
-            pending = Task.Run(() => Http.Send(client, message, seconds));
+            pending = Task.Run(() => Http.Send(client, message, MaxWaitSeconds));
             return new UnityWebRequestAsyncOperation { webRequest = this };
         }
 
@@ -169,12 +152,7 @@ namespace UnityEngine.Networking
         void Apply(Response r)
         {
             done = true;
-            responseCode = r.code;
-            if (downloadHandler != null)
-            {
-                downloadHandler.received = r.body;
-                downloadHandler.isDone = true;
-            }
+            if (downloadHandler != null) downloadHandler.received = r.body;
             if (r.failure != Result.Success)
             {
                 result = r.failure;
@@ -291,14 +269,12 @@ namespace UnityEngine
             request.SendWebRequest();
         }
 
-        public string url { get { return request.url; } }
         public bool isDone { get { return request.isDone; } }
         public override bool keepWaiting { get { return !isDone; } }
 
         // Reading a result waits for it, as isDone does.
         public string error { get { return isDone ? request.error : null; } }
         public string text { get { return isDone ? request.downloadHandler.text : ""; } }
-        public byte[] bytes { get { return isDone ? (request.downloadHandler.data ?? new byte[0]) : new byte[0]; } }
 
         public void Dispose() { request.Dispose(); }
     }

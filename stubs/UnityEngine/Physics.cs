@@ -17,18 +17,15 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         [SerializeField] bool m_IsTrigger;
-        [SerializeField] Vector2 m_Offset;
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>(true);
 
         internal Vector2 WorldCenter
         {
-            get { Vector3 s = transform.lossyScale; Vector3 p = transform.position; return new Vector2(p.x + m_Offset.x * s.x, p.y + m_Offset.y * s.y); }
+            get { Vector3 p = transform.position; return new Vector2(p.x, p.y); }
         }
         internal abstract bool IsCircle { get; }
         internal abstract Vector2 WorldHalf { get; }   // half size for a box, (radius, radius) for a circle
-        public Bounds bounds => new Bounds(WorldCenter, WorldHalf * 2f);
 
         public bool OverlapPoint(Vector2 point)
         {
@@ -74,12 +71,9 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
         internal static readonly TriggerWorld<Collider2D> world = new TriggerWorld<Collider2D>(
             c => c.isTrigger, c => c.attachedRigidbody, Collider2D.Overlap, "OnTriggerEnter2D", "OnTriggerExit2D");
 
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, DefaultRaycastLayers);
         /// <summary>The first active collider (in creation order) on a layer in layerMask that contains point.</summary>
         public static Collider2D OverlapPoint(Vector2 point, int layerMask)
         {
@@ -98,7 +92,6 @@ namespace UnityEngine
         internal abstract bool IsSphere { get; }
         internal abstract Vector3 WorldCenter { get; }
         internal abstract Vector3 WorldHalf { get; }   // half size for a box, (r, r, r) for a sphere
-        public Bounds bounds => new Bounds(WorldCenter, WorldHalf * 2f);
 
         internal static bool Overlap(Collider a, Collider b)
         {
@@ -115,7 +108,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_Center;
         [SerializeField] Vector3 m_Size = Vector3.one;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Size; set => m_Size = value; }
         internal override bool IsSphere => false;
         internal override Vector3 WorldCenter => transform.position + Vector3.Scale(m_Center, transform.lossyScale);
@@ -126,7 +118,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_Center;
         [SerializeField] float m_Radius = 0.5f;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public float radius { get => m_Radius; set => m_Radius = value; }
         internal override bool IsSphere => true;
         internal override Vector3 WorldCenter => transform.position + Vector3.Scale(m_Center, transform.lossyScale);

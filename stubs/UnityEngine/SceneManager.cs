@@ -4,21 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
     public struct Scene
     {
         internal int handleValue;
         internal string sceneName;
-        internal int index;
 
-        public int handle => handleValue;
         public string name => sceneName ?? "";
-        public int buildIndex => index;
-        public bool isLoaded => SceneManager.IsLoaded(handleValue);
-        public bool IsValid() => handleValue != 0;
-        public int rootCount => Engine.Roots(handleValue).Count;
-        public GameObject[] GetRootGameObjects() => Engine.Roots(handleValue).ToArray();
 
         public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
         public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
@@ -36,7 +27,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<string> names = new List<string>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<Scene> loaded = new List<Scene>();
-        static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> requests = new List<(string, LoadSceneMode, AsyncOperation)>();
+        static readonly List<(string name, AsyncOperation op)> requests = new List<(string, AsyncOperation)>();
         static Scene active;
         static int nextHandle = 1;
 
@@ -46,26 +37,19 @@ namespace UnityEngine.SceneManagement
             builders[name] = build;
         }
 
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => names.Count;
         public static Scene GetActiveScene() => active;
 
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-        public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
+        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= names.Count)
             {
                 Debug.LogError("Cannot load scene: Invalid scene index " + sceneBuildIndex);
                 return null;
             }
-            return LoadSceneAsync(names[sceneBuildIndex], mode);
+            return LoadSceneAsync(names[sceneBuildIndex]);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             if (sceneName == null || !builders.ContainsKey(sceneName))
             {
@@ -73,7 +57,7 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var op = new AsyncOperation();
-            requests.Add((sceneName, mode, op));
+            requests.Add((sceneName, op));
             return op;
         }
 
@@ -82,42 +66,35 @@ namespace UnityEngine.SceneManagement
 
         internal static Scene FromHandle(int handle)
         {
-            if (handle == Engine.DontDestroyHandle) return new Scene { handleValue = handle, sceneName = "DontDestroyOnLoad", index = -1 };
+            if (handle == Engine.DontDestroyHandle) return new Scene { handleValue = handle, sceneName = "DontDestroyOnLoad" };
             foreach (Scene s in loaded) if (s.handleValue == handle) return s;
             return default;
         }
 
-        /// <summary>Runs the waiting loads, in order (one not allowed to activate holds back the rest).</summary>
+        /// <summary>Runs the waiting loads, in order.</summary>
         internal static void ProcessLoads()
         {
             // Loads asked for while these scenes load (in Awake) wait for the next frame, as in the engine.
             for (int n = requests.Count; n > 0 && requests.Count > 0; n--)
             {
                 var r = requests[0];
-                if (!r.op.allowSceneActivation) { r.op.progressValue = 0.9f; return; }
                 requests.RemoveAt(0);
-                Load(r.name, r.mode);
+                Load(r.name);
                 r.op.done = true;
             }
         }
 
-        static void Load(string name, LoadSceneMode mode)
+        static void Load(string name)
         {
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (GameObject go in Engine.Roots(null))
-                    if (go.sceneHandle != Engine.DontDestroyHandle) Engine.DestroyNow(go);
-                loaded.Clear();
-            }
-            var scene = new Scene { handleValue = nextHandle++, sceneName = name, index = names.IndexOf(name) };
+            foreach (GameObject go in Engine.Roots(null))
+                if (go.sceneHandle != Engine.DontDestroyHandle) Engine.DestroyNow(go);
+            loaded.Clear();
+            var scene = new Scene { handleValue = nextHandle++, sceneName = name };
             loaded.Add(scene);
-            Scene previous = active;
             active = scene;
-            Time.LevelLoaded();
             Engine.BeginPending();
             try { Engine.Guard(builders[name], null); }
             finally { Engine.EndPending(); }
-            if (mode == LoadSceneMode.Additive) active = previous;
         }
 
         internal static void ResetState()

@@ -47,7 +47,7 @@ namespace UnityEngine
             EngineLoop.Frame();
         }
 
-        // The keyboard's text goes into the InputField (onValueChanged), then editing ends (onEndEdit).
+        // The keyboard's text goes into the InputField.
         public static void Type(string path, string text, TextWriter o)
         {
             var go = Target(path, o);
@@ -64,7 +64,6 @@ namespace UnityEngine
                 return;
             }
             Guard(() => field.text = text ?? "");
-            Guard(() => field.onEndEdit.Invoke(field.text));
             EngineLoop.Frame();
         }
 

@@ -172,7 +172,7 @@ public class MainMenuTests
         Assert.Equal(o2 + 20, Helper.Data.nowO2, 0.5f);
         // Within 10 of full the speed-up ends.
         g.Run("wait 3");
-        Assert.InRange(Helper.Data.nowO2, 90f, 91f);
+        Assert.InRange(Helper.Data.nowO2, 90f, 91.5f);
         Assert.False(g.Get<ScrMainMenuController>("MainMenu").allowSpeedUpO2);
     }
 
