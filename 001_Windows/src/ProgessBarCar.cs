@@ -221,11 +221,12 @@ public class ProgessBarCar : MonoBehaviour
 
     void FastTravel()
     {
-        // On success, the tutorial flag is stored before paying, so later SetTime calls price
-        // normally. The car then finishes, the button hides and both analytics events are sent.
+        // On success, the tutorial flag is stored and cleared before paying, so later SetTime calls
+        // price normally. The car then finishes, the button hides and both analytics events are sent.
         if(ScrCurrencyManager.Instance.ChekCount(typeCurrency, true)) 
         {
             ZalsaZa.DataManager.DataManager.SetInt("CarTou",1);
+            tutorail = false;
             ScrCurrencyManager.Instance.UseCurrency(typeCurrency);
 
             ScrMainMenuController.Instance.nowmap.car.FastTravel();

@@ -794,6 +794,7 @@ public class ScrMainMenuController : MonoBehaviour
                 DataManager.SetInt("Reset", 1);
             }
         }
+        showHp.fillAmount = (float)Helper.Data.nowHp / (float)Helper.Data.countHp;
     }
     void FillHP()
     {

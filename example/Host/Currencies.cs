@@ -43,7 +43,7 @@ public static class Currencies
         {
             ScrCurrencyManager.Currency c = new ScrCurrencyManager.Currency();
             c.name = Rows[i, 0];
-            c.persianName = Rows[i, 1];
+            c.persianName = System.Collections.Fa.faConvert(Rows[i, 1]);
             c.price = float.Parse(Rows[i, 2], System.Globalization.CultureInfo.InvariantCulture);
             c.timeNeedTomake = float.Parse(Rows[i, 3], System.Globalization.CultureInfo.InvariantCulture);
             c.sprite = Build.Sprite("Currency_" + c.name);

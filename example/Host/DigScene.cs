@@ -185,6 +185,7 @@ public static class DigScene
         gm.allowAtack = true;
         gm.graidEmpety = graidEmpety;
         gm.effectCandeKary = candeKary;
+        gm.dynamitParticle_Ani = dynamit;
         gm.prefabGraid = cellPrefab;
         gm.parentGraid = grid.transform;
         gm.posStartMake = new Vector2(-2.5f, 2f);

@@ -1,5 +1,5 @@
 // Stand-in for the Amplify Color image-effect bases (AmplifyColorBase, AmplifyColorVolumeBase).
-// No colour grading is done: the effect base only records the volumes it is inside.
+// No colour grading is done: the effect base only records and prints the volumes it enters and leaves.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,11 +17,13 @@ public class AmplifyColorBase : MonoBehaviour
     {
         if (!enteredVolumes.Contains(volume))
             enteredVolumes.Insert(0, volume);
+        System.Console.WriteLine($"AmplifyColor: {name} entered {volume.name}");
     }
 
     public void ExitVolume(AmplifyColorVolumeBase volume)
     {
         enteredVolumes.Remove(volume);
+        System.Console.WriteLine($"AmplifyColor: {name} left {volume.name}");
     }
 }
 

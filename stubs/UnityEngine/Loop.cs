@@ -159,7 +159,7 @@ namespace UnityEngine
             Frame();
         }
 
-        // ---- call <path> <Component>.<Method> [args] ----
+        // ---- call <path> <Component>.<Method> [args]; a Vector2/3/4 argument is written x,y / x,y,z / x,y,z,w ----
         static void Call(List<string> a, TextWriter o)
         {
             if (a.Count < 3 || !a[2].Contains(".")) { o.WriteLine("usage: call <path> <Component>.<Method> [args]"); return; }
@@ -214,6 +214,8 @@ namespace UnityEngine
                     else if (t.IsEnum) values[i] = Enum.Parse(t, s, true);
                     else if (t == typeof(bool)) values[i] = s == "1" || (s != "0" && bool.Parse(s));
                     else if (t.IsPrimitive || t == typeof(decimal)) values[i] = System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+                    else if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Vector4))
+                        values[i] = Activator.CreateInstance(t, Array.ConvertAll(s.Split(','), x => (object)float.Parse(x, NumberStyles.Float, CultureInfo.InvariantCulture)));
                     else return null;
                 }
                 catch (Exception) { return null; }

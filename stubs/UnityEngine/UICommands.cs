@@ -67,7 +67,7 @@ namespace UnityEngine
             EngineLoop.Frame();
         }
 
-        // The active objects under path (all scene roots when empty) as an indented tree.
+        // The active objects under path (all scene roots when empty) as an indented tree; a Text's colour when not white.
         public static void Show(string path, TextWriter o)
         {
             if (string.IsNullOrEmpty(path))
@@ -169,7 +169,7 @@ namespace UnityEngine
             var line = new StringBuilder();
             line.Append(' ', depth * 2).Append(go.name);
             var text = go.GetComponent<Text>();
-            if (text != null && text.enabled) line.Append(" [Text \"").Append(Short(text.text)).Append("\"]");
+            if (text != null && text.enabled) line.Append(" [Text \"").Append(Short(text.text)).Append(text.color != Color.white ? "\" color=" + text.color + "]" : "\"]");
             var image = go.GetComponent<Image>();
             if (image != null && image.enabled)
             {

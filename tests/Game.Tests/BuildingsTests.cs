@@ -230,7 +230,7 @@ public class BuildingsTests
         using var g = Area0();
         g.Run("press Canvas/CarBar/Open");
         Assert.Equal("5", Text(g, Sell + "Capecity"));
-        Assert.Equal("زغال سنگ", Text(g, Sell + "Items/Item0/Name"));
+        Assert.Equal(System.Collections.Fa.faConvert("زغال سنگ"), Text(g, Sell + "Items/Item0/Name"));
         Assert.Equal("5", Text(g, Sell + "Items/Item0/Available"));
         Assert.Equal("3", Text(g, Sell + "Items/Item1/Available"));
         Assert.False(On(Sell + "Items/Item2"));
@@ -260,6 +260,13 @@ public class BuildingsTests
         Assert.Equal(30, Coins);
         Assert.Equal("30", DataManager.GetString("NumberSumCoin"));
         Assert.False(On("Canvas/CarBar/Reward"));
+
+        // A second speed-up in the same visit is priced and takes gems.
+        Wallet.AddCurrency("GEM", 5);
+        g.Run("press Canvas/CarBar/Open", "press " + Sell + "Items/Item0/Add", "press " + Sell + "SendCar", "wait 1");
+        Assert.Equal("2", Text(g, "Canvas/CarBar/FastTravel/Price"));
+        g.Run("press Canvas/CarBar/FastTravel", "wait 2");
+        Assert.Equal(3, Gems);
     }
 
     [Fact]

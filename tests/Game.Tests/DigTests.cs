@@ -257,6 +257,8 @@ public class DigTests
         g.Run(Tap(4, 5), "wait 0.1");
         Assert.Equal(GameManager.StateGame.normal, Gm.stateGame);
         Assert.False(Cell(4, 5).srDynamit.enabled);
+        Animator blast = g.Get<Animator>("Effects/Dynamit");
+        Assert.True(blast.GetBool("Open") && blast.transform.position == Cell(4, 5).transform.position);
         Assert.False(On("Enemies/KharPosht_0"));
         Assert.Equal(0, Cell(4, 4).indexReward);
         Assert.Equal(1, g.Get<Image>("Canvas/Hud/Enemy/Bar").fillAmount);

@@ -112,8 +112,10 @@ public class MainMenuTests
         DataManager.SetInt("Currency_COIN", 1999);
         g.Load(Menu);
         Assert.Equal(2, Helper.Data.nowHp);
+        Assert.Equal(2 / Helper.Data.countHp, g.Get<Image>("Canvas/Bars/HP").fillAmount, 3);
         g.Run("press Canvas/Bars/FillHP");
         Assert.Equal(Helper.Data.countHp, Helper.Data.nowHp);
+        Assert.Equal(1, g.Get<Image>("Canvas/Bars/HP").fillAmount);
         Assert.Equal(Helper.Data.countHp, DataManager.GetFloat("HP"));
         Assert.Equal(999, Cur("COIN").nowCount);
         Assert.Contains("Message: سلامتی شما پر است", g.Run("press Canvas/Bars/FillHP"));

@@ -147,16 +147,15 @@ public class ScreenPartsTests
     {
         using var g = new GameRun(Menu);
         UIWindow_00_Notification window = g.Get<UIWindow_00_Notification>("Canvas/Notification");
-        int called = 0;
-        window.ShowRewardAdd(new Vector4((int)E_TypeResourche.Gold, 250, 0, 1), () => called++);
-        Assert.Equal(1, called);
-        Assert.True(On("Canvas/Notification/Gold"));
-        Assert.False(On("Canvas/Notification/Diamond"));
-        Assert.Equal("250", Text(g, "Canvas/Notification/Value"));
-        Assert.Equal(new Color(0, 0.5f, 0, 1), g.Get<Text>("Canvas/Notification/Value").color);
+        string shown = g.Run("call Canvas/Notification UIWindow_00_Notification.ShowRewardAdd 0,250,0,1", "show Canvas/Notification");
+        Assert.Contains("Gold [Image", shown);
+        Assert.DoesNotContain("Diamond", shown);
+        Assert.Contains("Value [Text \"250\" color=RGBA(0.000, 0.500, 0.000, 1.000)]", shown);
 
         // Gold with crystals shows the diamond panel; a negative amount is red.
-        window.ShowRewardAdd(new Vector4((int)E_TypeResourche.Gold, 100, 3, -1));
+        int called = 0;
+        window.ShowRewardAdd(new Vector4((int)E_TypeResourche.Gold, 100, 3, -1), () => called++);
+        Assert.Equal(1, called);
         Assert.False(On("Canvas/Notification/Gold"));
         Assert.Equal("3", Text(g, "Canvas/Notification/Diamond/Crystal"));
         Assert.Equal(new Color(0.8f, 0, 0, 1), g.Get<Text>("Canvas/Notification/Value").color);
@@ -185,6 +184,8 @@ public class ScreenPartsTests
         for (int i = 0; i < 5; i++) g.Run("swipe 540 1000 540 700", "wait 3");
         Assert.True(Camera.main.transform.position.y < -1.5f);
         Assert.Equal(new[] { "Deep" }, effect.EnteredVolumes.Select(v => v.name));
+        Assert.Contains("AmplifyColor: Main Camera left Surface", g.Log);
+        Assert.Contains("AmplifyColor: Main Camera entered Deep", g.Log);
     }
 
     [Fact]
