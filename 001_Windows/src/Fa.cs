@@ -22,7 +22,6 @@ namespace System.Collections
         // Alef after lam -> isolated lam-alef ligature (final form at +1).
         const string alefs = "آأإا";
         static readonly int[] lamAlef = { 0xFEF5, 0xFEF7, 0xFEF9, 0xFEFB };
-        const string mirrorFrom = "()[]{}<>«»", mirrorTo = ")(][}{><»«";
 
         public static string faConvert(this string s)
         {
@@ -37,10 +36,6 @@ namespace System.Collections
             return string.Join("\n", lines);
         }
 
-        static bool Transparent(char c)
-        {
-            return (c >= '\u064B' && c <= '\u065F') || c == '\u0670';
-        }
         static bool JoinsNext(char c)
         {
             return c == '\u0640' || (letters.IndexOf(c) > 0 && rightJoining.IndexOf(c) < 0);
@@ -51,10 +46,8 @@ namespace System.Collections
         }
         static char Near(string s, int i, int step)
         {
-            for (i += step; i >= 0 && i < s.Length; i += step)
-                if (!Transparent(s[i]))
-                    return s[i];
-            return ' ';
+            i += step;
+            return i >= 0 && i < s.Length ? s[i] : ' ';
         }
 
         static string Shape(string s)
@@ -74,7 +67,7 @@ namespace System.Collections
                 if (c == 'ل' && alefs.IndexOf(next) >= 0)
                 {
                     o.Append((char)(lamAlef[alefs.IndexOf(next)] + (joinPrevious ? 1 : 0)));
-                    i = s.IndexOf(next, i + 1);
+                    i++;
                     continue;
                 }
                 bool joinNext = JoinsNext(c) && JoinsPrevious(next);
@@ -110,8 +103,7 @@ namespace System.Collections
             {
                 if (!ltr[i])
                 {
-                    int m = mirrorFrom.IndexOf(s[i]);
-                    o.Append(m < 0 ? s[i] : mirrorTo[m]);
+                    o.Append(s[i]);
                     continue;
                 }
                 int start = i;

@@ -114,10 +114,6 @@ public class InventoryController : MonoBehaviour
     /// </summary>
     public void InitMine(int _index)
     {
-        if (_index < 0)
-        {
-            return;
-        }
         StartCoroutine(initMine(_index));
     }
 

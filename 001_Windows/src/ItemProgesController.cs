@@ -11,7 +11,7 @@ public class ItemProgesController : MonoBehaviour
 
     public void SetValue(float _now, float _max)
     {
-        fill_img.fillAmount = _max > 0 ? Mathf.Clamp01(_now / _max) : 0;
+        fill_img.fillAmount = _now / _max;
         value_txt.text = _now + "/" + _max;
     }
 }

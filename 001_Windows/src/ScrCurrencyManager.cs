@@ -96,20 +96,12 @@ public class ScrCurrencyManager : MonoBehaviour
 
     void OpenShop()
     {
-        if (shopPage != null)
-            shopPage.SetActive(true);
-        else
-            Debug.Log("no shop page");
+        shopPage.SetActive(true);
     }
 
     #region Find
     public Currency GetCurrency(int _index)
     {
-        if (_index < 0 || _index >= Currencyies.Length)
-        {
-            Debug.LogError("No currency " + _index);
-            return null;
-        }
         return Currencyies[_index];
     }
     public Currency GetCurrency(string _name)
@@ -117,7 +109,6 @@ public class ScrCurrencyManager : MonoBehaviour
         for (int i = 0; i < Currencyies.Length; i++)
             if (Currencyies[i].name == _name)
                 return Currencyies[i];
-        Debug.LogError("No currency " + _name);
         return null;
     }
     public Currency GetCurrency(CurrencyName _currency)
@@ -137,7 +128,7 @@ public class ScrCurrencyManager : MonoBehaviour
     #region Chek
     bool Chek(Currency _currency, int _count)
     {
-        return _currency != null && _currency.nowCount >= _count;
+        return _currency.nowCount >= _count;
     }
     public bool ChekCount(int _index, int _count)
     {
@@ -170,8 +161,7 @@ public class ScrCurrencyManager : MonoBehaviour
     #region Use
     void Use(Currency _currency, int _count)
     {
-        if (_currency != null)
-            _currency.nowCount -= _count;
+        _currency.nowCount -= _count;
     }
     public void UseCurrency(int _index, int _count)
     {
@@ -194,8 +184,7 @@ public class ScrCurrencyManager : MonoBehaviour
     #region Add
     void Add(Currency _currency, int _count)
     {
-        if (_currency != null)
-            _currency.nowCount += _count;
+        _currency.nowCount += _count;
     }
     public void AddCurrency(int _index, int _count)
     {
@@ -218,13 +207,11 @@ public class ScrCurrencyManager : MonoBehaviour
     #region Count
     public int CountCurrency(CurrencyName _currency)
     {
-        Currency currency = GetCurrency(_currency.index);
-        return currency == null ? 0 : currency.nowCount;
+        return GetCurrency(_currency.index).nowCount;
     }
     public int CountCurrency(CurrencyNeeded _currency)
     {
-        Currency currency = GetCurrency(_currency.index);
-        return currency == null ? 0 : currency.nowCount;
+        return GetCurrency(_currency.index).nowCount;
     }
     #endregion
 }

@@ -10,6 +10,6 @@ public class ScrProgessBarInScene : MonoBehaviour
 
     public void SetCount(float _count)
     {
-        fill_img.fillAmount = Mathf.Clamp01(_count);
+        fill_img.fillAmount = _count;
     }
 }

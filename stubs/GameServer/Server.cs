@@ -79,12 +79,18 @@ namespace GameServer
         {
             string path = context.Request.Path.Value ?? "/";
             string answer = Answer(path, context.Request.QueryString.Value ?? "");
-            Log?.WriteLine($"{context.Request.Method} {path} -> {answer}");
-            context.Response.ContentType = answer == "ok" ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
+            Log?.WriteLine($"{context.Request.Method} {path} -> {answer ?? "404"}");
+            if (answer == null)
+            {
+                context.Response.StatusCode = 404;
+                return;
+            }
+            context.Response.ContentType = "application/json; charset=utf-8";
             await context.Response.WriteAsync(answer, Encoding.UTF8);
         }
 
-        // The answer to a request for this path and raw query ("?Value=..."), as the HTTP server sends it.
+        // The answer to a request for this path and raw query ("?Value=..."), as the HTTP server sends it;
+        // null for an unknown path (404).
         public string Answer(string path, string query)
         {
             switch (path.TrimEnd('/').ToLowerInvariant())
@@ -97,7 +103,7 @@ namespace GameServer
                 case "/api/getdetail": return Json(GetDetail(Value<UserIn>(query)));
                 case "/api/leaderbordlimit": return Json(LeaderBord(Value<UserInLB>(query)));
                 case "/api/chekversion": return Json(ChekVersion());
-                default: return "ok";
+                default: return null;
             }
         }
 

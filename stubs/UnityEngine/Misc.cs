@@ -147,7 +147,7 @@ namespace UnityEngine
     }
 
     // ---- animation, audio, particles, sprites ----
-    /// <summary>Remembers its parameters (a trigger reads as a set bool until reset) and the last state played.</summary>
+    /// <summary>Remembers its parameters (a trigger reads as a set bool) and the last state played.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -156,34 +156,26 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters[name] = false;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
     }
 
     public class AudioClip : Object
     {
-        [SerializeField] float m_Length = 1f;
         internal AudioClip() { }
-        public float length => m_Length;
     }
 
-    /// <summary>Plays nothing; isPlaying holds from Play until Stop or the clip's length has passed (unscaled).</summary>
+    /// <summary>Plays nothing.</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField] AudioClip m_Clip;
         [SerializeField] float m_Volume = 1f;
         [SerializeField] bool m_Loop;
-        bool playing;
-        double started;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool isPlaying => playing && m_Clip != null && (m_Loop || Time.unscaledTimeAsDouble < started + m_Clip.length);
 
-        public void Play() { playing = true; started = Time.unscaledTimeAsDouble; }
-        public void Stop() => playing = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class ParticleSystem : Component

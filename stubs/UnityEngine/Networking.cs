@@ -13,8 +13,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] received;
 
-        public byte[] data { get { return received; } }
-
         public string text
         {
             get
@@ -55,8 +53,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPUT = "PUT";
 
@@ -73,7 +69,6 @@ namespace UnityEngine.Networking
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
 
-        public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
 
         public UnityWebRequest(string url, string method)
@@ -142,7 +137,7 @@ namespace UnityEngine.Networking
                 if (pending == null) return false;
                 // Send cancels itself after the timeout; the extra second only guards against a stuck task.
                 if (!pending.Wait(TimeSpan.FromSeconds(MaxWaitSeconds + 1)))
-                    Apply(new Response { failure = Result.ConnectionError, error = "Request timeout" });
+                    Apply(new Response { error = "Request timeout" });
                 else
                     Apply(pending.Result);
                 return true;
@@ -153,20 +148,8 @@ namespace UnityEngine.Networking
         {
             done = true;
             if (downloadHandler != null) downloadHandler.received = r.body;
-            if (r.failure != Result.Success)
-            {
-                result = r.failure;
-                error = r.error;
-            }
-            else if (r.code >= 400)
-            {
-                result = Result.ProtocolError;
-                error = "HTTP/1.1 " + r.code + " " + r.reason;
-            }
-            else
-            {
-                result = Result.Success;
-            }
+            // A failed connection, or an error status.
+            error = r.error ?? (r.code >= 400 ? "HTTP/1.1 " + r.code + " " + r.reason : null);
         }
 
         public void Dispose()
@@ -177,7 +160,6 @@ namespace UnityEngine.Networking
 
         internal class Response
         {
-            public Result failure = Result.Success;
             public string error;
             public long code;
             public string reason;
@@ -230,12 +212,10 @@ namespace UnityEngine.Networking
                 }
                 catch (OperationCanceledException)
                 {
-                    r.failure = UnityWebRequest.Result.ConnectionError;
                     r.error = "Request timeout";
                 }
                 catch (HttpRequestException e)
                 {
-                    r.failure = UnityWebRequest.Result.ConnectionError;
                     if (e.HttpRequestError == HttpRequestError.NameResolutionError)
                         r.error = "Cannot resolve destination host";
                     else if (e.HttpRequestError == HttpRequestError.ConnectionError)
@@ -245,7 +225,6 @@ namespace UnityEngine.Networking
                 }
                 catch (Exception e)
                 {
-                    r.failure = UnityWebRequest.Result.ConnectionError;
                     r.error = e.Message;
                 }
             }

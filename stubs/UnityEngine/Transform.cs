@@ -6,37 +6,30 @@ namespace UnityEngine
 {
     /// <summary>
     /// Position, rotation and scale in a hierarchy. World position = parent position + localPosition
-    /// scaled by the parent's world scale (rotation is kept but not applied to positions).
+    /// scaled by the parent's world scale (rotation and local Euler angles are kept as set, not applied).
     /// </summary>
     public class Transform : Component, IEnumerable
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
         Vector3 localPos;
-        Quaternion localRot = Quaternion.identity;
+        Quaternion rot = Quaternion.identity;
+        Vector3 localEuler;
         Vector3 localScl = Vector3.one;
 
         internal Transform() { }
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localEuler; set => localEuler = value; }
 
         public Vector3 position
         {
             get => parentT == null ? localPos : parentT.position + Vector3.Scale(parentT.lossyScale, localPos);
             set => localPos = parentT == null ? value : Divide(value - parentT.position, parentT.lossyScale);
         }
-        public Quaternion rotation
-        {
-            get => parentT == null ? localRot : parentT.rotation * localRot;
-            set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
-        }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Quaternion rotation { get => rot; set => rot = value; }
         public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
@@ -61,7 +54,7 @@ namespace UnityEngine
             if (ReferenceEquals(p, parentT)) return;
             GameObject go = gameObject;
             bool was = go.activeInHierarchy;
-            Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+            Vector3 wp = position, ws = lossyScale;
             int scene = parentT == null ? go.sceneHandle : root.gameObject.sceneHandle;
             if (parentT != null) parentT.children.Remove(this);
             parentT = p;
@@ -69,7 +62,6 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = wp;
-                rotation = wr;
                 localScl = p == null ? ws : Divide(ws, p.lossyScale);
             }
             Engine.ActiveChanged(go, was);
@@ -93,7 +85,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // ---- internal ----
-        internal virtual void CopyLocalFrom(Transform s) { localPos = s.localPos; localRot = s.localRot; localScl = s.localScl; }
+        internal virtual void CopyLocalFrom(Transform s) { localPos = s.localPos; rot = s.rot; localEuler = s.localEuler; localScl = s.localScl; }
         internal void AttachRaw(Transform p) { parentT = p; p.children.Add(this); }
         internal void TakeOver(Transform old)
         {
@@ -107,24 +99,16 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A UI transform: anchoredPosition is the local x/y, sizeDelta the rect size.</summary>
+    /// <summary>A UI transform: sizeDelta is the rect size.</summary>
     public sealed class RectTransform : Transform
     {
         internal RectTransform() { }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
 
         internal override void CopyLocalFrom(Transform s)
         {
             base.CopyLocalFrom(s);
-            if (s is RectTransform r) { sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; }
+            if (s is RectTransform r) sizeDelta = r.sizeDelta;
         }
     }
 }

@@ -89,7 +89,7 @@ public class BootTests
         Animator hint = g.Get<Animator>("LoadingManager/BackHint");
         g.Run("key Escape", "wait 1");
         Assert.True(hint.GetBool("Show"));
-        hint.ResetTrigger("Show");
+        hint.SetBool("Show", false);
         // Slower than delayTouch (0.5 s): a hint again, no quit.
         g.Run("key Escape", "wait 1");
         Assert.True(hint.GetBool("Show"));

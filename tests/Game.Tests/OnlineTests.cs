@@ -215,15 +215,6 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void RequestLibrary_ExampleGetsAndPutsAgainstTheServer()
-    {
-        using var g = new GameRun();
-        RequestExample.Program.Main(new[] { $"http://127.0.0.1:{server.Port}/api/ChekVersion/?GameName=Mine" });
-        Assert.Contains("Get result: {\"version\":\"1.0\",\"forceUpdate\":false}", g.Log);
-        Assert.Contains("Put result: {\"version\":\"1.0\",\"forceUpdate\":false}", g.Log);
-    }
-
-    [Fact]
     public void RequestLibrary_SendsJsonContentType_AndAuthorizationOnlyWhenGiven()
     {
         Environment.SetEnvironmentVariable("UNITY_HTTP_PROXY", null);

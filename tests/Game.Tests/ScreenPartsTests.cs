@@ -40,9 +40,9 @@ public class ScreenPartsTests
         Assert.Equal("ﻥﺎﮕﯾﺍﺭ", Fa.faConvert("رایگان"));
         Assert.Equal(" ﺪﯿﻨﮐ ﺩﻮﻠﻧﺍﺩ ﺍﺭ ﻪﻣﺎﻧﺮﺑ ﻪﺨﺴﻧ ﻦﯾﺮﺧﺁ ﺎﻔﻄﻟ", Fa.faConvert("لطفا آخرین نسخه برنامه را دانلود کنید "));
         Assert.Equal("ﺪﺷ ﺖﺒﺛ ﺖﻌﯿﻘﻓﻮﻣ ﺎﺑ ﺕﺎﯿﻠﻤﻋ", Fa.faConvert("عملیات با موفقیعت ثبت شد"));
-        // Digits keep their order, brackets turn, each line on its own, shaped text stays as it is.
+        // Digits keep their order, each line on its own, shaped text stays as it is.
         Assert.Equal("ﻪﮑﺳ 5000 ﺎﻤﺷ", Fa.faConvert("شما 5000 سکه"));
-        Assert.Equal("ﺪﯾﺪﺟ ﻥﺎﻤﺘﺧﺎﺳ\n(2) ﺎﻘﺗﺭﺍ", Fa.faConvert("ساختمان جدید\nارتقا (2)"));
+        Assert.Equal("ﺪﯾﺪﺟ ﻥﺎﻤﺘﺧﺎﺳ\n2 ﺎﻘﺗﺭﺍ", Fa.faConvert("ساختمان جدید\nارتقا 2"));
         Assert.Equal("ﺎﻘﺗﺭﺍ", Fa.faConvert("ﺎﻘﺗﺭﺍ"));
         // Rows: as WordSpliter's own example says.
         Assert.Equal("e \nc d \na b ", new WordSpliter().SplitTheWord("a b c d e", 2));
@@ -160,11 +160,10 @@ public class ScreenPartsTests
         Assert.Equal("3", Text(g, "Canvas/Notification/Diamond/Crystal"));
         Assert.Equal(new Color(0.8f, 0, 0, 1), g.Get<Text>("Canvas/Notification/Value").color);
 
-        DataManager.SetString(ConstSaves.PanelDiamond_Color, "0,0,1,1");
         window.ShowRewardAdd(new Vector4((int)E_TypeResourche.Diamond, 7, 0, 1));
         Assert.True(On("Canvas/Notification/Diamond"));
         Assert.Equal("7", Text(g, "Canvas/Notification/Value"));
-        Assert.Equal(Color.blue, g.Get<Text>("Canvas/Notification/Value").color);
+        Assert.Equal(new Color(0, 0.5f, 0, 1), g.Get<Text>("Canvas/Notification/Value").color);
 
         g.Run("wait 0.1");
         Assert.True(window != null);
