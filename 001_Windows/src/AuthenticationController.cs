@@ -147,6 +147,7 @@ public class AuthenticationController : MonoBehaviour
         }
         catch
         {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
         }
 
         GameCenter.instance.Loading = false;
@@ -206,6 +207,7 @@ public class AuthenticationController : MonoBehaviour
         }
         catch
         {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
         }
 
         GameCenter.instance.Loading = false;

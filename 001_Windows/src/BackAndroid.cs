@@ -23,7 +23,7 @@ public class BackAndroid : MonoBehaviour {
 		DontDestroyOnLoad(this.gameObject);
 	}
 
-	void FixedUpdate () {
+	void Update () {
 		if (Input.GetKeyUp(KeyCode.Escape) || Input.GetKeyUp(KeyCode.Space)) {
 			if (Time.time - lastClick < delayTouch) {
 				if (funcTwoBack!=null)

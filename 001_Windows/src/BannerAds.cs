@@ -1,6 +1,6 @@
 /*
  * Shows a banner while the component is enabled. Enabling configures the SDK, creates the banner
- * and requests it, the loaded event shows it, and disabling hides it.
+ * the first time and requests it, the loaded event shows it, and disabling hides it.
  */
 using System;
 using AdiveryUnity;
@@ -32,8 +32,11 @@ public class BannerAds : MonoBehaviour
     {
         Adivery.Configure(APP_ID);
         // The casts pass each enum's declaration order, so POSITION_BOTTOM becomes 1.
-        bannerAd = new BannerAd(BANNER_ID, (int)typeBanner, (int)postion);
-        bannerAd.OnAdLoaded += OnBannerAdLoaded;
+        if (bannerAd == null)
+        {
+            bannerAd = new BannerAd(BANNER_ID, (int)typeBanner, (int)postion);
+            bannerAd.OnAdLoaded += OnBannerAdLoaded;
+        }
         bannerAd.LoadAd();
     }
 

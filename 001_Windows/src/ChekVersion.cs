@@ -44,7 +44,7 @@ public class ChekVersion : MonoBehaviour
             {
                 var detail = JsonConvert.DeserializeObject<Detail>(www.text);
                 print(www.text);
-                if (float.Parse(detail.version, CultureInfo.InvariantCulture) > float.Parse(Application.version, CultureInfo.InvariantCulture))
+                if (new Version(detail.version) > new Version(Application.version))
                 {
                     panel.SetActive(true);
                     if (detail.forceUpdate)

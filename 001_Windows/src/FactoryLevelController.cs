@@ -1,5 +1,6 @@
 using ZalsaZa.DataManager;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -149,15 +150,15 @@ public class FactoryLevelController {
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
         if (DataManager.GetString("LastSetTime_" + nameSaveTime, "") == string.Empty)
             DataManager.SetString("LastSetTime_" + nameSaveTime, "0");
-        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, "")));
+        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, ""), CultureInfo.InvariantCulture));
         SaveData();
-        if (diff * speedMakeOn > timeNeedToMake) {
-            reward((int)(diff * speedMakeOn / timeNeedToMake));
+        if (diff > timeNeedToMake) {
+            reward((int)(diff / timeNeedToMake));
             working = false;
         } else {
             working = true;
         }
-        timeIsLeft = _timeIsLeft - (diff * speedMakeOn) % timeNeedToMake; ;
+        timeIsLeft = _timeIsLeft - diff % timeNeedToMake; ;
         Debug.Log(_timeIsLeft + "_______" + diff + "======" + (_timeIsLeft - diff));
         LoadData();
         return working;
@@ -174,14 +175,14 @@ public class FactoryLevelController {
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
         if (DataManager.GetString("LastSetTime_" + nameSaveTime, "") == string.Empty)
             DataManager.SetString("LastSetTime_" + nameSaveTime, "0");
-        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, "")));
+        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, ""), CultureInfo.InvariantCulture));
         SaveData();
         if (diff > _timeIsLeft) {
             reward(1);
             timeIsLeft = 0;
             working = false;
         } else {
-            timeIsLeft = _timeIsLeft - diff * speedMakeOn;
+            timeIsLeft = _timeIsLeft - diff;
             working = true;
         }
         return working;
@@ -198,7 +199,7 @@ public class FactoryLevelController {
         DataManager.SetInt("levels_" + name, nowlevel);
         System.DateTime epochStart = new System.DateTime(2017, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
-        DataManager.SetString("LastSetTime_" + nameSaveTime, timestamp.ToString());
+        DataManager.SetString("LastSetTime_" + nameSaveTime, timestamp.ToString(CultureInfo.InvariantCulture));
     }
     void LoadData() {
         countLevels = levels.Length;
@@ -207,11 +208,11 @@ public class FactoryLevelController {
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
         if (DataManager.GetString("LastSetTime_" + nameSaveTime, "") == string.Empty)
             DataManager.SetString("LastSetTime_" + nameSaveTime, "0");
-        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, "")));
+        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, ""), CultureInfo.InvariantCulture));
         SaveData();
         if (diff < 0)
             return;
-        reward(Mathf.FloorToInt(diff * speedMakeOn / timeNeedToMake));
+        reward(working ? Mathf.FloorToInt(diff / timeNeedToMake) : 0);
     }
     public void ItemMake() {
     }

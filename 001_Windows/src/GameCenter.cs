@@ -121,30 +121,37 @@ public class GameCenter : MonoBehaviour
         };
         var www = new WWW(setScoreUrl + Base64Code(JsonConvert.SerializeObject(userIn)));
         yield return www;
-        var  callBack = JsonConvert.DeserializeObject<CallBack>(www.text);
-
-        switch (callBack.Status)
+        try
         {
-            case 1:
-                ScrMessageMiniController.Instance.ShowMessage(" ﺖﺳﺍ ﯼﺭﺍﺮﮑﺗ ﯼﺩﻭﺭﻭ ", "", null);
-                break;
+            var  callBack = JsonConvert.DeserializeObject<CallBack>(www.text);
 
-            case 2:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﯼﺩﻭﺭﻭ ﺮﯾﺩﺎﻘﻣ ﺯﺍ ﻞﮑﺸﻣ ﺎﯾ ﺖﺳﺍ ﻩﺪﺷ ﻞﮑﺸﻣ ﺭﺎﭼﺩ ﺭﻭﺮﺳ ", "", null);
-                break;
+            switch (callBack.Status)
+            {
+                case 1:
+                    ScrMessageMiniController.Instance.ShowMessage(" ﺖﺳﺍ ﯼﺭﺍﺮﮑﺗ ﯼﺩﻭﺭﻭ ", "", null);
+                    break;
 
-            case 3:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﯾﺍ ﻩﺪﺷ ﻦﺑ ﻒﻠﺨﺗ ﻞﯿﻟﺩ ﻪﺑ ﺎﻤﺷ ﯽﻣﺍﺮﮔ ﺮﺑﺭﺎﮐ", "", null);
-                break;
+                case 2:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﯼﺩﻭﺭﻭ ﺮﯾﺩﺎﻘﻣ ﺯﺍ ﻞﮑﺸﻣ ﺎﯾ ﺖﺳﺍ ﻩﺪﺷ ﻞﮑﺸﻣ ﺭﺎﭼﺩ ﺭﻭﺮﺳ ", "", null);
+                    break;
 
-            case 4:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﻩﺎﺒﺘﺷﺍ ﻩﺪﺷ ﺩﺭﺍﻭ ﺰﻣﺭ", "", null);
-                break;
+                case 3:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﯾﺍ ﻩﺪﺷ ﻦﺑ ﻒﻠﺨﺗ ﻞﯿﻟﺩ ﻪﺑ ﺎﻤﺷ ﯽﻣﺍﺮﮔ ﺮﺑﺭﺎﮐ", "", null);
+                    break;
 
-            default:
-                break;
+                case 4:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﻩﺎﺒﺘﺷﺍ ﻩﺪﺷ ﺩﺭﺍﻭ ﺰﻣﺭ", "", null);
+                    break;
+
+                default:
+                    break;
+            }
         }
-
+        catch
+        {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
+        }
+        www.Dispose();
         Loading = false;
 
         _action();
@@ -162,6 +169,7 @@ public class GameCenter : MonoBehaviour
         {
             action(true);
         }
+        www.Dispose();
     }
 
     public void GetScore(string userName, culomns typeScore)
@@ -181,32 +189,39 @@ public class GameCenter : MonoBehaviour
         var www = new WWW(getScoreUrl + Base64Code(JsonConvert.SerializeObject(userIn)));
         yield return www;
 
-        var getUser = JsonConvert.DeserializeObject<UserOut>(www.text);
-
-        switch (getUser.CallBack.Status)
+        try
         {
-            case 0:
-                print(getUser.Score);
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷ ﺖﺒﺛ ﺖﻌﯿﻘﻓﻮﻣ ﺎﺑ ﺕﺎﯿﻠﻤﻋ", "", null);
-                break;
+            var getUser = JsonConvert.DeserializeObject<UserOut>(www.text);
 
-            case 1:
-                ScrMessageMiniController.Instance.ShowMessage(" ﺖﺳﺍ ﯼﺭﺍﺮﮑﺗ ﯼﺩﻭﺭﻭ ", "", null);
-                break;
+            switch (getUser.CallBack.Status)
+            {
+                case 0:
+                    print(getUser.Score);
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷ ﺖﺒﺛ ﺖﻌﯿﻘﻓﻮﻣ ﺎﺑ ﺕﺎﯿﻠﻤﻋ", "", null);
+                    break;
 
-            case 2:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﯼﺩﻭﺭﻭ ﺮﯾﺩﺎﻘﻣ ﺯﺍ ﻞﮑﺸﻣ ﺎﯾ ﺖﺳﺍ ﻩﺪﺷ ﻞﮑﺸﻣ ﺭﺎﭼﺩ ﺭﻭﺮﺳ ", "", null);
-                break;
+                case 1:
+                    ScrMessageMiniController.Instance.ShowMessage(" ﺖﺳﺍ ﯼﺭﺍﺮﮑﺗ ﯼﺩﻭﺭﻭ ", "", null);
+                    break;
 
-            case 3:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﯾﺍ ﻩﺪﺷ ﻦﺑ ﻒﻠﺨﺗ ﻞﯿﻟﺩ ﻪﺑ ﺎﻤﺷ ﯽﻣﺍﺮﮔ ﺮﺑﺭﺎﮐ", "", null);
-                break;
+                case 2:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﯼﺩﻭﺭﻭ ﺮﯾﺩﺎﻘﻣ ﺯﺍ ﻞﮑﺸﻣ ﺎﯾ ﺖﺳﺍ ﻩﺪﺷ ﻞﮑﺸﻣ ﺭﺎﭼﺩ ﺭﻭﺮﺳ ", "", null);
+                    break;
 
-            case 4:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﻩﺎﺒﺘﺷﺍ ﻩﺪﺷ ﺩﺭﺍﻭ ﺰﻣﺭ", "", null);
-                break;
+                case 3:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﯾﺍ ﻩﺪﺷ ﻦﺑ ﻒﻠﺨﺗ ﻞﯿﻟﺩ ﻪﺑ ﺎﻤﺷ ﯽﻣﺍﺮﮔ ﺮﺑﺭﺎﮐ", "", null);
+                    break;
+
+                case 4:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﻩﺎﺒﺘﺷﺍ ﻩﺪﺷ ﺩﺭﺍﻭ ﺰﻣﺭ", "", null);
+                    break;
+            }
         }
-
+        catch
+        {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
+        }
+        www.Dispose();
         Loading = false;
     }
 
@@ -255,7 +270,9 @@ public class GameCenter : MonoBehaviour
         }
         catch
         {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
         }
+        www.Dispose();
         Loading = false;
     }
 
@@ -276,33 +293,40 @@ public class GameCenter : MonoBehaviour
         yield return www;
 
 
-        var getUser = JsonConvert.DeserializeObject<UserOut>(www.text);
-
-        switch (getUser.CallBack.Status)
+        try
         {
-            case 0:
-                DataManager.value = getUser.Detail;
-                Application.LoadLevel(Application.loadedLevelName);
-                ScrMessageMiniController.Instance.ShowMessage("اطلاعات با موفقیت بارگذاری شد ", "", null);
-                break;
+            var getUser = JsonConvert.DeserializeObject<UserOut>(www.text);
 
-            case 1:
-                ScrMessageMiniController.Instance.ShowMessage(" ﺖﺳﺍ ﯼﺭﺍﺮﮑﺗ ﯼﺩﻭﺭﻭ ", "", null);
-                break;
+            switch (getUser.CallBack.Status)
+            {
+                case 0:
+                    DataManager.value = getUser.Detail;
+                    Application.LoadLevel(Application.loadedLevelName);
+                    ScrMessageMiniController.Instance.ShowMessage("اطلاعات با موفقیت بارگذاری شد ", "", null);
+                    break;
 
-            case 2:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﯼﺩﻭﺭﻭ ﺮﯾﺩﺎﻘﻣ ﺯﺍ ﻞﮑﺸﻣ ﺎﯾ ﺖﺳﺍ ﻩﺪﺷ ﻞﮑﺸﻣ ﺭﺎﭼﺩ ﺭﻭﺮﺳ ", "", null);
-                break;
+                case 1:
+                    ScrMessageMiniController.Instance.ShowMessage(" ﺖﺳﺍ ﯼﺭﺍﺮﮑﺗ ﯼﺩﻭﺭﻭ ", "", null);
+                    break;
 
-            case 3:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﯾﺍ ﻩﺪﺷ ﻦﺑ ﻒﻠﺨﺗ ﻞﯿﻟﺩ ﻪﺑ ﺎﻤﺷ ﯽﻣﺍﺮﮔ ﺮﺑﺭﺎﮐ", "", null);
-                break;
+                case 2:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﯼﺩﻭﺭﻭ ﺮﯾﺩﺎﻘﻣ ﺯﺍ ﻞﮑﺸﻣ ﺎﯾ ﺖﺳﺍ ﻩﺪﺷ ﻞﮑﺸﻣ ﺭﺎﭼﺩ ﺭﻭﺮﺳ ", "", null);
+                    break;
 
-            case 4:
-                ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﻩﺎﺒﺘﺷﺍ ﻩﺪﺷ ﺩﺭﺍﻭ ﺰﻣﺭ", "", null);
-                break;
+                case 3:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﯾﺍ ﻩﺪﺷ ﻦﺑ ﻒﻠﺨﺗ ﻞﯿﻟﺩ ﻪﺑ ﺎﻤﺷ ﯽﻣﺍﺮﮔ ﺮﺑﺭﺎﮐ", "", null);
+                    break;
+
+                case 4:
+                    ScrMessageMiniController.Instance.ShowMessage("ﺪﺷﺎﺑ ﯽﻣ ﻩﺎﺒﺘﺷﺍ ﻩﺪﺷ ﺩﺭﺍﻭ ﺰﻣﺭ", "", null);
+                    break;
+            }
         }
-
+        catch
+        {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
+        }
+        www.Dispose();
         Loading = false;
     }
 
@@ -346,21 +370,28 @@ public class GameCenter : MonoBehaviour
         yield return www;
         print(lBUrlLimit + Base64Code(JsonConvert.SerializeObject(newUser)));
         print(www.text);
-        result = null;
-        result = JsonConvert.DeserializeObject<LeaderboardOut>(www.text);
-
-        switch (result.CallBack.Status)
+        try
         {
-            case 0:
-                print(result);
-                ShowTop();
-                break;
+            result = null;
+            result = JsonConvert.DeserializeObject<LeaderboardOut>(www.text);
 
-            case 2:
-                ScrMessageMiniController.Instance.ShowMessage("سرور دچار مشکل شده", "", null);
-                break;
+            switch (result.CallBack.Status)
+            {
+                case 0:
+                    print(result);
+                    ShowTop();
+                    break;
+
+                case 2:
+                    ScrMessageMiniController.Instance.ShowMessage("سرور دچار مشکل شده", "", null);
+                    break;
+            }
         }
-
+        catch
+        {
+            ScrMessageMiniController.Instance.ShowMessage("اینترنت قطع است", "", null);
+        }
+        www.Dispose();
         if (changePageAnimator != null)
             changePageAnimator.SetBool("Show", true);
 

@@ -558,13 +558,13 @@ public class GameManager : MonoBehaviour
                     Graids[i, j].On = true;
                     Graids[i, j].alloMoveEnemy = true;
                     ClickNoLimit(i, j);
-                    if (!_Instance.Graids[x, j + 1].dontDestory)
+                    if (j - 1 > -1 && !_Instance.Graids[i, j - 1].dontDestory)
                     {
                         Graids[i, j - 1].On = true;
                         Graids[i, j - 1].alloMoveEnemy = true;
                         ClickNoLimit(i, j - 1);
                     }
-                    if (!_Instance.Graids[x, j - 1].dontDestory)
+                    if (j + 1 < countMakeRow && !_Instance.Graids[i, j + 1].dontDestory)
                     {
                         Graids[i, j + 1].On = true;
                         Graids[i, j + 1].alloMoveEnemy = true;
@@ -714,13 +714,13 @@ public class GameManager : MonoBehaviour
                     Graids[i, j].On = true;
                     Graids[i, j].alloMoveEnemy = true;
                     ClickNoLimit(i, j);
-                    if (!_Instance.Graids[x, j + 1].dontDestory)
+                    if (j - 1 > -1 && !_Instance.Graids[i, j - 1].dontDestory)
                     {
                         Graids[i, j - 1].On = true;
                         Graids[i, j - 1].alloMoveEnemy = true;
                         ClickNoLimit(i, j - 1);
                     }
-                    if (!_Instance.Graids[x, j - 1].dontDestory)
+                    if (j + 1 < countMakeRow && !_Instance.Graids[i, j + 1].dontDestory)
                     {
                         Graids[i, j + 1].On = true;
                         Graids[i, j + 1].alloMoveEnemy = true;
@@ -1888,7 +1888,7 @@ public class GameManager : MonoBehaviour
         }
     }
     void DamageO2(int _index) {
-        nowO2 -= countDamageO2ByClick + System.Math.Clamp((_index - 5) * 0.8f, 1, _index);
+        nowO2 -= countDamageO2ByClick + Mathf.Clamp((_index - 5) * 0.8f, 1, _index);
     }
 
     public void SetStateGame(bool _type) {

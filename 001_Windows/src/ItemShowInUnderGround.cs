@@ -41,7 +41,7 @@ public class ItemShowInUnderGround : MonoBehaviour
         setFirst = true;
         currentCount = _currentCount;
         // With 3 of 10 the bar fills to 0.3 and the text shows "7".
-        progesBar.fillAmount = (currentCount * 1f) / (fullCount*1f);
+        progesBar.fillAmount = (currentCount * 1f) / System.Math.Max(fullCount, 1);
 
         txt.text = (fullCount - currentCount).ToString();
 

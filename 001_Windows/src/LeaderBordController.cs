@@ -137,6 +137,7 @@ public class LeaderBordController : MonoBehaviour
             resultShow = Newtonsoft.Json.JsonConvert.DeserializeObject<LeaderBordOut>(request.downloadHandler.text);
             ShowMy();
         }
+        request.Dispose();
     }
 
     void ShowMy()

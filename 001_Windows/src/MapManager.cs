@@ -107,10 +107,10 @@ public class MapManager : MonoBehaviour
         var ts = DateTime.Now.ToUniversalTime() - date0;
         double _timeNow = ts.TotalSeconds - _timeBefore;
         Helper.Data.nowO2 = Mathf.Clamp(
-            Helper.Data.nowO2 + Helper.Data.speedFillcountO2 * (float)_timeNow * Time.deltaTime * 30,
+            Helper.Data.nowO2 + Helper.Data.speedFillcountO2 * (float)_timeNow,
             0,
             Helper.Data.FillcountO2);
-        print(Helper.Data.speedFillcountO2 * (float)_timeNow * Time.deltaTime * 30 + "---------------");
+        print(Helper.Data.speedFillcountO2 * (float)_timeNow + "---------------");
     }
 
     public void ShowSelectMine()

@@ -28,7 +28,8 @@ public class NativeAdController : MonoBehaviour
         if (isFirstRun)
         {
             isFirstRun = false;
-            return;
+            if (dontShowOnFirstRun)
+                return;
         }
         if (showOnStart)
         {

@@ -27,6 +27,7 @@ using UnityEngine.Events;
 			// trigger it.
 			Converter=GetComponent<ScrLableFaConvertor>();
 			txt=GetComponent<Text>();
+			NowTxt="";
 			StartCoroutine(ChangeTxt());		
 		}
 		IEnumerator ChangeTxt(){

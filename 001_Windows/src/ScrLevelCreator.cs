@@ -30,9 +30,13 @@ public class ScrLevelCreator : MonoBehaviour
 
     private void OnValidate()
     {
+        if (transform.childCount > 0)
+            return;
+
         for (int i = 0; i < pools.Count; i++)
             if (!priorities.Contains(pools[i].priority))
                 priorities.Add(pools[i].priority);
+        priorities.Sort();
 
         while (priorities.Count > 0)
         {

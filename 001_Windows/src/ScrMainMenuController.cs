@@ -888,8 +888,8 @@ public class ScrMainMenuController : MonoBehaviour
             fillO2_Page.SetActive(false);
             allowSpeedUpO2 = true;
             fillO2_Ani.SetBool("Show", false);
-            GameAnalytics.NewDesignEvent("SpeedUp:Heart", 1);
-            Metrix.NewEvent("SpeedUp:Heart");
+            GameAnalytics.NewDesignEvent("SpeedUp:Video", 1);
+            Metrix.NewEvent("SpeedUp:Video");
         }
         else
         {

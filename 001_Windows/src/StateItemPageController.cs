@@ -126,7 +126,7 @@ public class StateItemPageController : MonoBehaviour
         countItem_txt.text = _countItem.ToString();
 
         countItemMaked_txt.text = _countItemMaked.ToString();
-        countCapecityMaked.Set(_countItemMaked, _countCapecity, false);
+        countCapecityMaked.Set(_countItemMaked, _capecityMaked, false);
         showItemMaked = _countItemMaked > 0;
 
         if (showStoreRoom)

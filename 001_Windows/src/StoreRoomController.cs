@@ -259,7 +259,8 @@ public class StoreRoomController : MonoBehaviour
 
     public int GetCurrency(ScrCurrencyManager.CurrencyName _type)
     {
-        return FindItem(_type).count;
+        Item myItem = FindItem(_type);
+        return myItem == null ? 0 : myItem.count;
     }
 
     public int GetCapecity()

@@ -14,7 +14,7 @@ public class TouchManager : MonoBehaviour
 
         if (Input.GetMouseButtonUp(0))
         {
-            if (Click)
+            if (Click && clickAction != null)
             {
                 clickAction((Vector2)InputManager.Instance.InputWorldPostion);
             }

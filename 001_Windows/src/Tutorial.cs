@@ -14,6 +14,8 @@ public class Tutorial : MonoBehaviour {
     }
     void Start()
     {
+        if(chek)
+            return;
         if(DataManager.GetInt("ShowTu_" + name, 0) != 1)
         {
             Chek();

@@ -38,11 +38,11 @@ public class UnlockNewItemController : MonoBehaviour
         ScrSoundController.Instance.Play(ScrSoundController.NameClip.Mind_find);
 
 
-        // Example: a 400x200 sprite with maxSize 300x300 is wider than the limit and wider than
-        // tall, so the height becomes 200*300/400 = 150 and the width becomes 300.
+        // Example: a 400x200 sprite with maxSize 300x300 is wider than the limit and further over
+        // it in width than in height, so the height becomes 200*300/400 = 150 and the width 300.
         if (targetSize.x > maxSize.x)
         {
-            if (targetSize.x > targetSize.y)
+            if (targetSize.x / maxSize.x > targetSize.y / maxSize.y)
             {
                 targetSize.y = (targetSize.y * maxSize.x) / targetSize.x;
                 targetSize.x = maxSize.x;

@@ -1,5 +1,6 @@
 using ZalsaZa.DataManager;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -151,9 +152,10 @@ public class WorkTowerLevelController {
     public void On(string _name, float _timeNeedTomake ,System.Action<int> _reward) {
         nameSaveTime = _name;
         reward = _reward;
-        timeNeedToMake = _timeNeedTomake / speedMakeOn;
+        timeNeedToMake = _timeNeedTomake;
         item.SetActive(true);
         working = false;
+        timeIsLeft = timeNeedToMake;
 
         countLevels = levels.Length;
         nowlevel = DataManager.GetInt("levels_" + name, 0);
@@ -162,7 +164,7 @@ public class WorkTowerLevelController {
     public bool On(string _name, float _timeNeedTomake, float _timeIsLeft, System.Action<int> _reward) {
         nameSaveTime = _name;
         reward = _reward;
-        timeNeedToMake = _timeNeedTomake / speedMakeOn;
+        timeNeedToMake = _timeNeedTomake;
         item.SetActive(true);
 
         countLevels = levels.Length;
@@ -171,8 +173,8 @@ public class WorkTowerLevelController {
         System.DateTime epochStart = new System.DateTime(2017, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
         if (DataManager.GetString("LastSetTime_" + nameSaveTime, "") == string.Empty)
-            DataManager.SetString("LastSetTime_" + nameSaveTime, "0");
-        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, "")));
+            DataManager.SetString("LastSetTime_" + nameSaveTime, timestamp.ToString(CultureInfo.InvariantCulture));
+        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, ""), CultureInfo.InvariantCulture));
         SaveData();
         if (diff > _timeIsLeft) {
             reward((int)(diff * speedMakeOn / timeNeedToMake));
@@ -194,15 +196,15 @@ public class WorkTowerLevelController {
         DataManager.SetInt("levels_" + name, nowlevel);
         System.DateTime epochStart = new System.DateTime(2017, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
-        DataManager.SetString("LastSetTime_" + nameSaveTime, timestamp.ToString());
+        DataManager.SetString("LastSetTime_" + nameSaveTime, timestamp.ToString(CultureInfo.InvariantCulture));
     }
     public void LoadData() {
         ChekLastLevel();
         System.DateTime epochStart = new System.DateTime(2017, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
         double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
         if (DataManager.GetString("LastSetTime_" + nameSaveTime, "") == string.Empty)
-            DataManager.SetString("LastSetTime_" + nameSaveTime, "0");
-        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, "")));
+            DataManager.SetString("LastSetTime_" + nameSaveTime, timestamp.ToString(CultureInfo.InvariantCulture));
+        int diff = (int)(timestamp - double.Parse(DataManager.GetString("LastSetTime_" + nameSaveTime, ""), CultureInfo.InvariantCulture));
         SaveData();
         if (diff < 0)
             return;
@@ -219,8 +221,8 @@ public class WorkTowerLevelController {
     }
     public void Upgrade(ScrCurrencyManager.CurrencyNeeded _typeCurrency, UnityAction _trueEvent) {
         if (ScrCurrencyManager.Instance.ChekCount(_typeCurrency.index, priceUpgrade)) {
-            nowlevel++;
             ScrCurrencyManager.Instance.UseCurrency(_typeCurrency.index, priceUpgrade);
+            nowlevel++;
 
             _trueEvent(); ChekLastLevel();
             return;

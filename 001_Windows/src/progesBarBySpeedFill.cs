@@ -13,7 +13,7 @@ public class progesBarBySpeedFill : MonoBehaviour
     public Text showCount;
     private float target;
     private float nowcount;
-    private float fullCount;
+    private float fullCount = 1;
     private float value;
     public float speedFill;
 

@@ -25,7 +25,8 @@ namespace Dalsaza.Tool.Request
 
                 Debug.Log(request.downloadHandler.text);
 
-                result = request.downloadHandler.text;
+                if (request.error == null)
+                    result = request.downloadHandler.text;
                 request.Dispose();
             }
         }

@@ -33,7 +33,8 @@ namespace Dalsaza.Tool.Request
                     yield return request.SendWebRequest();
                 }
 
-                this.result = request.downloadHandler.text;
+                if (request.error == null)
+                    this.result = request.downloadHandler.text;
 
                 request.Dispose();
 

@@ -161,6 +161,32 @@ public class BuildingsTests
         Assert.Contains("Message: سکه کافی نداری", g.Run("press " + Upgrade + "Upgrade"));
     }
 
+    [Fact]
+    public void AFasterFactoryMakesAtItsOwnSpeedAndTheNextTowerStartsEmpty()
+    {
+        using var g = Area0(() =>
+        {
+            DataManager.SetInt("Currency_COIN", 1000);
+            DataManager.SetInt("SetFirst_StoreRoom0", 1);
+            DataManager.SetString("StoreRoom_StoreRoom0", "[]");
+            DataManager.SetInt("BuyTower_Factory0", 1);
+            DataManager.SetInt("levels_Factory0_L0", 2);
+            DataManager.SetInt("countItemForMake_Factory0", 10);
+            DataManager.SetFloat("timeIsLeftFactory_Factory0", 15);
+            ClosedFor("Factory0", 70);
+        });
+        // The last step makes twice as fast: an iron each 15 s, so 4 in the 70 s closed.
+        g.Run(FactoryTap, "wait 3");
+        Assert.Equal("4", Text(g, Detail + "Maked/Count"));
+        Assert.Contains("Message: آیتم در انبار موجود نیست", g.Run("press " + Detail + "Needed/Add"));
+
+        // The next tower, bought 100 s after the last save, has made nothing yet.
+        ClosedFor("Factory0", 100);
+        g.Run(FactoryTap, "press " + Upgrade + "Buy");
+        Assert.Equal(800, Coins);
+        Assert.Equal("4", Text(g, Detail + "Maked/Count"));
+    }
+
     // ---- 12. work tower ----
     [Fact]
     public void WorkTowerIsBoughtOnceAMineIsFoundMakesCopperAndNeedsMoreMinesToGrow()
@@ -181,13 +207,12 @@ public class BuildingsTests
         Assert.Equal("WorkTower0_L", g.Get<Image>("Canvas/Unlock/Image").sprite.name);
         Assert.False(On(Detail + "Needed"));
 
-        int ready = int.Parse(Text(g, Detail + "Maked/Count"));
-        g.Run("press " + Detail + "Maked/Removal");
-        Assert.Equal(3 + ready, Stored("Copper"));
+        // A new tower has made nothing yet; copper takes 20 s.
         Assert.Equal("0", Text(g, Detail + "Maked/Count"));
-        // Copper takes 20 s.
-        g.Run("wait 21");
-        Assert.Equal("1", Text(g, Detail + "Maked/Count"));
+        g.Run("wait 19");
+        Assert.Equal("0", Text(g, Detail + "Maked/Count"));
+        g.Run("wait 2", "press " + Detail + "Maked/Removal");
+        Assert.Equal(4, Stored("Copper"));
 
         // The next level needs two mines.
         Assert.Equal("1/2", Text(g, Upgrade + "ChekMine/Count"));
@@ -221,6 +246,15 @@ public class BuildingsTests
         Assert.Equal(0, Coins);
         Assert.Equal("4/6", Text(g, Upgrade + "Capecity/Now/Value"));
         Assert.Equal("2/3", Text(g, Upgrade + "ChekMine/Count"));
+
+        // At speed 1.5 a copper takes 20 / 1.5 s, on this visit and the next.
+        g.Run("wait 14");
+        Assert.Equal("2", Text(g, Detail + "Maked/Count"));
+        g.Load(Menu);
+        g.Run("wait 1", TowerTap, "wait 3", "wait 8");
+        Assert.Equal("2", Text(g, Detail + "Maked/Count"));
+        g.Run("wait 2");
+        Assert.Equal("3", Text(g, Detail + "Maked/Count"));
     }
 
     // ---- 13. car ----
@@ -312,6 +346,8 @@ public class BuildingsTests
         using var g = Area0(() => DataManager.SetInt("Currency_COIN", 1000));
         string[] arrows = { "Canvas/Tutorials/Tu_Factory/Arrow", "Canvas/Tutorials/Tu_Sell/Arrow", "Canvas/Tutorials/Tu_WorkTower/Arrow" };
         foreach (string a in arrows) Assert.False(On(a));
+        // Each tutorial listens once: the factory's and the sell page's to the tutorial mine.
+        Assert.Equal(2, Wallet.GetCurrency("tuturial").setAllShowCurrency.GetInvocationList().Length);
         // The tutorial mine done, and a mine found.
         Wallet.AddCurrency("tuturial", 1);
         Wallet.AddCurrency("Min_01", 1);

@@ -245,6 +245,27 @@ public class DigTests
         Assert.Equal((1, 1), (DataManager.GetInt("LastXMahdiyar_Tou_01"), DataManager.GetInt("LastYMahdiyar_Tou_01")));
     }
 
+    [Fact]
+    public void AnEnemyOpensOnlyTheDiggableCellsBesideItInItsOwnRow()
+    {
+        // Tou_01's enemy (row 4, column 4) gets stone on its right, and a second enemy stands in the first column.
+        using var g = Dig(set: () =>
+        {
+            Model.Map map = Array.Find(Resources.Load<Underground>("Underground").Maps, m => m.name == "Tou_01");
+            map.map[5].row[4].numberPlace = 2;
+            map.map[0].row[6].numberReward = 8;
+        });
+        Assert.True(Cell(4, 3).On && Cell(6, 1).On && On("Enemies/KharPosht_1"));
+        Assert.False(Cell(4, 5).On);
+
+        // An older save, kept cell by cell, is built the same way.
+        DataManager.SetInt("Tou_01", 1);
+        foreach (string cell in new[] { "4_4", "6_0" }) DataManager.SetInt("GraidReward_" + Helper.Data.indexMine + "_" + cell, 8);
+        g.Load(Helper.Data.hafarieNameScene);
+        Assert.True(Cell(4, 3).On && Cell(6, 1).On && On("Enemies/KharPosht_1"));
+        Assert.False(Cell(4, 5).On);
+    }
+
     // ---- 20. power-ups ----
     [Fact]
     public void DynamiteBlastsANeighbourAndKillsTheEnemyNextToIt()

@@ -119,6 +119,17 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
+    public void Leaderboard_NoServerSaysSoAndClosesTheLoadingPanel()
+    {
+        using var g = SignedIn("1500");
+        server.Stop();
+        string log = g.Run("press Canvas/Menu/LeaderBoard", "wait 2");
+        Assert.Equal(2, log.Split("Message: اینترنت قطع است").Length - 1);
+        Assert.False(Active("Canvas/Loading"));
+        Assert.True(g.Get<GameCenter>("Managers/GameCenter").changePageAnimator.GetBool("Show"));
+    }
+
+    [Fact]
     public void Leaderboard_MyRankShowsThePlayersAroundTheOwnRow()
     {
         for (int i = 1; i <= 6; i++)
@@ -189,6 +200,14 @@ public class OnlineTests : IDisposable
         Assert.False(Active("Canvas/UpdatePanel/OneButton"));
         g.Run("press Canvas/UpdatePanel/TwoButton/Cancel");
         Assert.False(Active("Canvas/UpdatePanel"));
+
+        // A three-part version is newer too.
+        typeof(ChekVersion).GetField("ChekConnection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        DataManager.SetInt("DayChekVersion", 0);
+        Environment.SetEnvironmentVariable("GAME_SERVER_VERSION", "1.0.1");
+        g.Load(Main);
+        g.Run("wait 1");
+        Assert.True(Active("Canvas/UpdatePanel/TwoButton"));
     }
 
     [Fact]
