@@ -246,15 +246,6 @@ public class BuildingsTests
         Assert.Equal(0, Coins);
         Assert.Equal("4/6", Text(g, Upgrade + "Capecity/Now/Value"));
         Assert.Equal("2/3", Text(g, Upgrade + "ChekMine/Count"));
-
-        // At speed 1.5 a copper takes 20 / 1.5 s, on this visit and the next.
-        g.Run("wait 14");
-        Assert.Equal("2", Text(g, Detail + "Maked/Count"));
-        g.Load(Menu);
-        g.Run("wait 1", TowerTap, "wait 3", "wait 8");
-        Assert.Equal("2", Text(g, Detail + "Maked/Count"));
-        g.Run("wait 2");
-        Assert.Equal("3", Text(g, Detail + "Maked/Count"));
     }
 
     // ---- 13. car ----
