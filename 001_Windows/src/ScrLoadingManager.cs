@@ -20,8 +20,8 @@ public class ScrLoadingManager : MonoBehaviour
                 _instance = FindObjectOfType<ScrLoadingManager>();
                 if (_instance == null)
                 {
-                    _instance = (Instantiate(Resources.Load("Prefab/LoadingManager")
-                    as GameObject) as GameObject).GetComponent<ScrLoadingManager>();
+                    _instance = Instantiate(Resources.Load("Prefab/LoadingManager")
+                    as GameObject).GetComponent<ScrLoadingManager>();
                 }
             }
             return _instance;

@@ -148,8 +148,8 @@ public class ScrMainMenuController : MonoBehaviour
         // switch.
         Debug.unityLogger.logEnabled = showLogs;
         var a = ScrLoadingManager.Instance;
-        // The casts force float division; with 30 of 100 HP the bar fills to 0.3.
-        showHp.fillAmount = (float)Helper.Data.nowHp / (float)Helper.Data.countHp;
+        // With 30 of 100 HP the bar fills to 0.3.
+        showHp.fillAmount = Helper.Data.nowHp / Helper.Data.countHp;
     }
     // Use this for initialization
     void Start()
@@ -245,8 +245,8 @@ public class ScrMainMenuController : MonoBehaviour
                 allowSpeedUpO2 = false;
             }
         }
-        showO2.fillAmount = (float)Helper.Data.nowO2 / (float)Helper.Data.FillcountO2;
-        showLigth.fillAmount = (float)Helper.Data.nowLigth / (float)Helper.Data.FillcountLigth;
+        showO2.fillAmount = Helper.Data.nowO2 / Helper.Data.FillcountO2;
+        showLigth.fillAmount = Helper.Data.nowLigth / Helper.Data.FillcountLigth;
 
     }
     private void OnApplicationPause(bool focus)
@@ -334,7 +334,7 @@ public class ScrMainMenuController : MonoBehaviour
         // area is open. Light works the same way with "LIGTH".
         Helper.Data.FillcountO2 = Helper.Data.firstCountO2 + (Helper.Data.firstCountO2 * DataManager.GetFloat("POWER" + Helper.Data.indexPlace, 0));
         Helper.Data.FillcountLigth = Helper.Data.firstCountLigth + (Helper.Data.firstCountLigth * DataManager.GetFloat("LIGTH" + Helper.Data.indexPlace, 0));
-        showHp.fillAmount = (float)Helper.Data.nowHp / (float)Helper.Data.countHp;
+        showHp.fillAmount = Helper.Data.nowHp / Helper.Data.countHp;
     }
     public void ResetParam()
     {
@@ -476,7 +476,7 @@ public class ScrMainMenuController : MonoBehaviour
             // label.
             if (buyArea.GetComponentInChildren<Text>() != null)
             {
-                buyArea.GetComponentInChildren<Text>().text = Convertor.ConvertIntToMoney(priceBuy.count).ToString();
+                buyArea.GetComponentInChildren<Text>().text = Convertor.ConvertIntToMoney(priceBuy.count);
             }
             for (int a = 0; a < showCountAthar.Length; a++)
             {
@@ -794,7 +794,7 @@ public class ScrMainMenuController : MonoBehaviour
                 DataManager.SetInt("Reset", 1);
             }
         }
-        showHp.fillAmount = (float)Helper.Data.nowHp / (float)Helper.Data.countHp;
+        showHp.fillAmount = Helper.Data.nowHp / Helper.Data.countHp;
     }
     void FillHP()
     {

@@ -19,12 +19,12 @@ public class TextChangeBySpeed : MonoBehaviour
                 {
                     trueCount = true;
                     nowCount = target;
-                    txt.text = Convertor.ConvertIntToMoney((int)((int)(nowCount * 10) / 10f)).ToString();
+                    txt.text = Convertor.ConvertIntToMoney((int)((int)(nowCount * 10) / 10f));
                 }
                 else
                 {
                     nowCount = Mathf.Lerp(nowCount, target, fixedSpeed * Time.deltaTime);
-                    txt.text = Convertor.ConvertIntToMoney((int)((int)(nowCount * 10) / 10f)).ToString();
+                    txt.text = Convertor.ConvertIntToMoney((int)((int)(nowCount * 10) / 10f));
                 }
             }
             else
@@ -33,12 +33,12 @@ public class TextChangeBySpeed : MonoBehaviour
                 {
                     trueCount = true;
                     nowCount = target;
-                    txt.text = Convertor.ConvertIntToMoney((int)nowCount).ToString();
+                    txt.text = Convertor.ConvertIntToMoney((int)nowCount);
                 }
                 else
                 {
                     nowCount = Mathf.Lerp(nowCount, target, fixedSpeed * Time.deltaTime);
-                    txt.text = Convertor.ConvertIntToMoney((int)nowCount).ToString();
+                    txt.text = Convertor.ConvertIntToMoney((int)nowCount);
                 }
             }
         }

@@ -105,7 +105,7 @@ public class UpgradePageController : MonoBehaviour
                     }
                 });
                 // Both price labels use the same money formatting of _priceByCoin.
-                buyPrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin).ToString();
+                buyPrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin);
             }
             else
             {
@@ -115,7 +115,7 @@ public class UpgradePageController : MonoBehaviour
                 upgrade_btn.onClick.RemoveAllListeners();
                 // The upgrade click runs the caller's action directly, with no tutorial step.
                 upgrade_btn.onClick.AddListener(_funcByCoin);
-                upgradePrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin).ToString();
+                upgradePrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin);
             }
 
         }
@@ -194,7 +194,7 @@ public class UpgradePageController : MonoBehaviour
                 buyNewTower_btn.gameObject.SetActive(true);
                 buyNewTower_btn.onClick.RemoveAllListeners();
                 buyNewTower_btn.onClick.AddListener(_funcByCoin);
-                buyPrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin).ToString();
+                buyPrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin);
             }
             else
             {
@@ -203,7 +203,7 @@ public class UpgradePageController : MonoBehaviour
 
                 upgrade_btn.onClick.RemoveAllListeners();
                 upgrade_btn.onClick.AddListener(_funcByCoin);
-                upgradePrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin).ToString();
+                upgradePrice_txt.text = Convertor.ConvertIntToMoney(_priceByCoin);
             }
         }
         else

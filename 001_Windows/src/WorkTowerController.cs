@@ -79,7 +79,7 @@ public class WorkTowerController : MonoBehaviour
 
         countReadyItem = saveCountReadyItem;
         timeNeedTomakeItem = ScrCurrencyManager.Instance.GetCurrency(typeItemMake).timeNeedTomake;
-        countMine =(int) ScrCurrencyManager.Instance.GetCurrency(factoryLvls.needToBuy).nowCount;
+        countMine = ScrCurrencyManager.Instance.GetCurrency(factoryLvls.needToBuy).nowCount;
 
         buyTower = ZalsaZa.DataManager.DataManager.GetInt("BuyTower_" + name, 0) == 1 ? true : false;
 

@@ -29,7 +29,7 @@ public class progesBarBySpeedFill : MonoBehaviour
                 fill = true;
             }
 
-            value = (nowcount*1f / fullCount);
+            value = (nowcount / fullCount);
 
             // The percentage is truncated, so a value of 0.456 shows "45".
             showCount.text = ( (int)(value*100f)).ToString();
