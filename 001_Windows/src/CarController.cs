@@ -280,10 +280,10 @@ public class CarController : MonoBehaviour
 
     #endregion
 
-    public void SendItemForCity(int _count)
+    public void SendItemForCity(int _sumPrice)
     {
         levels[levelTower].speedUp = false;
-        sumPriceMoveItem = _count;
+        sumPriceMoveItem = _sumPrice;
         levels[levelTower].timeIsLeft = levels[levelTower].timeNeedToMake = Helper.Data.timeNeedToBackCar / levels[levelTower].speedMakeOn;
         levels[levelTower].working = true;
         anim.SetBool("Open", false);

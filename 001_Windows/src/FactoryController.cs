@@ -474,15 +474,15 @@ public class FactoryController : MonoBehaviour
     [ContextMenu("SetParam_Main_01")]
     void SetParam()
     {
-        int capecityCar = 2;
+        int capecity = 2;
 
         for (int j = 0; j < factoryLvls.Length; j++)
         {
             for (int i = 0; i < factoryLvls[j].levels.Length; i++)
             {
-                factoryLvls[j].levels[i].capecityItem = capecityCar;
-                factoryLvls[j].levels[i].priceUpgrade = capecityCar * 2000 ;
-                capecityCar++;
+                factoryLvls[j].levels[i].capecityItem = capecity;
+                factoryLvls[j].levels[i].priceUpgrade = capecity * 2000 ;
+                capecity++;
             }
         }
     }
@@ -490,15 +490,15 @@ public class FactoryController : MonoBehaviour
     [ContextMenu("SetParam_Second_01")]
     void SetParam_02()
     {
-        int capecityCar = 2;
+        int capecity = 2;
 
         for (int j = 0; j < factoryLvls.Length; j++)
         {
             for (int i = 0; i < factoryLvls[j].levels.Length; i++)
             {
-                factoryLvls[j].levels[i].capecityItem = capecityCar;
-                factoryLvls[j].levels[i].priceUpgrade = capecityCar * 5000;
-                capecityCar++;
+                factoryLvls[j].levels[i].capecityItem = capecity;
+                factoryLvls[j].levels[i].priceUpgrade = capecity * 5000;
+                capecity++;
             }
         }
     }
@@ -506,30 +506,30 @@ public class FactoryController : MonoBehaviour
     [ContextMenu("SetParam_Main_02")]
     void SetParam_Main_02()
     {
-        int capecityCar = 2;
+        int capecity = 2;
 
         for (int j = 0; j < factoryLvls.Length; j++)
         {
             for (int i = 0; i < factoryLvls[j].levels.Length; i++)
             {
-                factoryLvls[j].levels[i].capecityItem = capecityCar;
-                factoryLvls[j].levels[i].priceUpgrade = capecityCar * 7000;
-                capecityCar++;
+                factoryLvls[j].levels[i].capecityItem = capecity;
+                factoryLvls[j].levels[i].priceUpgrade = capecity * 7000;
+                capecity++;
             }
         }
     }
     [ContextMenu("SetParam_Second_02")]
     void SetParam_Second_02()
     {
-        int capecityCar = 2;
+        int capecity = 2;
 
         for (int j = 0; j < factoryLvls.Length; j++)
         {
             for (int i = 0; i < factoryLvls[j].levels.Length; i++)
             {
-                factoryLvls[j].levels[i].capecityItem = capecityCar;
-                factoryLvls[j].levels[i].priceUpgrade = capecityCar * 10000;
-                capecityCar++;
+                factoryLvls[j].levels[i].capecityItem = capecity;
+                factoryLvls[j].levels[i].priceUpgrade = capecity * 10000;
+                capecity++;
             }
         }
     }
@@ -538,30 +538,30 @@ public class FactoryController : MonoBehaviour
     [ContextMenu("SetParam_Main_03")]
     void SetParam_Main_03()
     {
-        int capecityCar = 2;
+        int capecity = 2;
 
         for (int j = 0; j < factoryLvls.Length; j++)
         {
             for (int i = 0; i < factoryLvls[j].levels.Length; i++)
             {
-                factoryLvls[j].levels[i].capecityItem = capecityCar;
-                factoryLvls[j].levels[i].priceUpgrade = capecityCar * 12000;
-                capecityCar++;
+                factoryLvls[j].levels[i].capecityItem = capecity;
+                factoryLvls[j].levels[i].priceUpgrade = capecity * 12000;
+                capecity++;
             }
         }
     }
     [ContextMenu("SetParam_Second_03")]
     void SetParam_Second_03()
     {
-        int capecityCar = 2;
+        int capecity = 2;
 
         for (int j = 0; j < factoryLvls.Length; j++)
         {
             for (int i = 0; i < factoryLvls[j].levels.Length; i++)
             {
-                factoryLvls[j].levels[i].capecityItem = capecityCar;
-                factoryLvls[j].levels[i].priceUpgrade = capecityCar * 15000;
-                capecityCar++;
+                factoryLvls[j].levels[i].capecityItem = capecity;
+                factoryLvls[j].levels[i].priceUpgrade = capecity * 15000;
+                capecity++;
             }
         }
     }

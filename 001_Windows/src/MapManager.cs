@@ -105,12 +105,12 @@ public class MapManager : MonoBehaviour
 
         DateTime date0 = new DateTime(2018, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         var ts = DateTime.Now.ToUniversalTime() - date0;
-        double _timeNow = ts.TotalSeconds - _timeBefore;
+        double _timePassed = ts.TotalSeconds - _timeBefore;
         Helper.Data.nowO2 = Mathf.Clamp(
-            Helper.Data.nowO2 + Helper.Data.speedFillcountO2 * (float)_timeNow,
+            Helper.Data.nowO2 + Helper.Data.speedFillcountO2 * (float)_timePassed,
             0,
             Helper.Data.FillcountO2);
-        print(Helper.Data.speedFillcountO2 * (float)_timeNow + "---------------");
+        print(Helper.Data.speedFillcountO2 * (float)_timePassed + "---------------");
     }
 
     public void ShowSelectMine()

@@ -77,14 +77,14 @@ public class RewardVideo : MonoBehaviour
         if (_reward.IsRewarded)
         {
             rewardAdded = true;
-            ScrCurrencyManager.CurrencyNeeded _reward_ = new ScrCurrencyManager.CurrencyNeeded();
+            ScrCurrencyManager.CurrencyNeeded grantedReward = new ScrCurrencyManager.CurrencyNeeded();
 
             GameAnalytics.NewBusinessEvent("Ad : ", reward.count, "Id", _reward.PlacementId, "Ad");
 
-            _reward_.index = reward.index;
-            _reward_.count = reward.count;
+            grantedReward.index = reward.index;
+            grantedReward.count = reward.count;
 
-            ScrCurrencyManager.Instance.AddCurrency(_reward_.index, _reward_.count);
+            ScrCurrencyManager.Instance.AddCurrency(grantedReward.index, grantedReward.count);
         }
     }
 

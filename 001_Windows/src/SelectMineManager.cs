@@ -44,9 +44,7 @@ public class SelectMineManager : MonoBehaviour
         }
         else
         {
-            int getIndexManyMine = DataManager.GetInt("ShowFirstOneMine", 0);
-
-            if (getIndexManyMine != 1)
+            if (DataManager.GetInt("ShowFirstOneMine", 0) != 1)
             {
                 countMineis = 1;
                 DataManager.SetInt("ShowFirstOneMine", 1);

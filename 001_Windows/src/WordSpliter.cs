@@ -12,10 +12,10 @@ public class WordSpliter : MonoBehaviour {
 
 	public string SplitTheWord (string textToSplit, int wordNum = 5) {
 		string compile = "";
-		string partEdit = "";
+		string line = "";
 		string[] splitWord;
 		List<string> AllWords = new List<string>();
-		List<string> partEdit2 = new List<string> ();
+		List<string> lines = new List<string> ();
 		int numOfWord = 0;
 		if (wordNum < 1) wordNum = 1;
 		textToSplit = Fa.faConvert(textToSplit); 
@@ -28,29 +28,29 @@ public class WordSpliter : MonoBehaviour {
 		}
 		while(AllWords.Count > 0){
 			if(numOfWord<wordNum){
-				partEdit += AllWords[0] + " " ;
+				line += AllWords[0] + " " ;
 				AllWords.Remove(AllWords[0]);
 				numOfWord++;
 				// The line is stored as soon as the last word is taken, because the loop then
 				// ends.
-				if(AllWords.Count==0) partEdit2.Add(partEdit);
+				if(AllWords.Count==0) lines.Add(line);
 				
 			}else{
 				// The full line is stored and the counter reset without taking a word, so the next
 				// pass starts a new line.
-				partEdit2.Add(partEdit);
+				lines.Add(line);
 				numOfWord=0;
-				partEdit = "";
+				line = "";
 
 			}
 		}
 		// Lines are joined in reverse order with newlines between them, and each keeps its
 		// trailing space. For example, "a b c d e" with wordNum 2 gives "e \nc d \na b ".
-		for (int j = 0; j < partEdit2.Count; j++) {
-			if (j != (partEdit2.Count - 1)) {
-				compile += partEdit2 [(partEdit2.Count - 1) - j] + "\n";
+		for (int j = 0; j < lines.Count; j++) {
+			if (j != (lines.Count - 1)) {
+				compile += lines [(lines.Count - 1) - j] + "\n";
 			} else {
-				compile += partEdit2 [(partEdit2.Count - 1) - j];
+				compile += lines [(lines.Count - 1) - j];
 			}
 			
 		}

@@ -208,14 +208,14 @@ public class WorkTowerController : MonoBehaviour
     {
         if (_count == 0) return;
 
-        int _c = _count;
+        int count = _count;
 
-        if(countReadyItem + _c > capecityItem)
+        if(countReadyItem + count > capecityItem)
         {
-            _c = capecityItem - countReadyItem;
+            count = capecityItem - countReadyItem;
         }
 
-        countReadyItem += _c;
+        countReadyItem += count;
 
         ChekWork();
 
@@ -231,24 +231,24 @@ public class WorkTowerController : MonoBehaviour
             return;
         }
 
-        int stat =  ScrMainMenuController.Instance.nowmap .storeRoom.AddCurrency(typeItemMake, countReadyItem);
+        int cantRemove =  ScrMainMenuController.Instance.nowmap .storeRoom.AddCurrency(typeItemMake, countReadyItem);
 
-        if(countReadyItem - stat == 0)
+        if(countReadyItem - cantRemove == 0)
         {
             ScrMessageMiniController.Instance.ShowMessage("انبار پر است", "ارتقا ظرفیت",
                 ScrMainMenuController.Instance.nowmap.storeRoom.ShowUpgradePanel);
             return;
         }
-        else if(stat > 0)
+        else if(cantRemove > 0)
         {
             ScrMessageMiniController.Instance.ShowMessage("انبار پر است", "ارتقا ظرفیت",
                 ScrMainMenuController.Instance.nowmap.storeRoom.ShowUpgradePanel);
         }
 
-        ScrMainMenuController.Instance.nowmap.addItem.Add(countReadyItem - stat
+        ScrMainMenuController.Instance.nowmap.addItem.Add(countReadyItem - cantRemove
             , transform.position, ScrMainMenuController.Instance.nowmap.storeRoom.transform.position, iconItemMaked);
 
-        countReadyItem = stat;
+        countReadyItem = cantRemove;
         SetPanel();
         ChekWork();
     }
