@@ -246,7 +246,7 @@ public class FactoryController : MonoBehaviour
             {
                 ScrMessageMiniController.Instance.ShowMessage("سکه کافی نداری","خرید سکه", delegate 
                 {
-                    ScrCurrencyManager.Instance.GetCurrency(0).noCurrency.Invoke();
+                    ScrCurrencyManager.Instance.GetCurrency(ScrCurrencyManager.CurrencyName.COIN).noCurrency.Invoke();
                 });
             }
         }

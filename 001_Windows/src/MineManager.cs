@@ -49,7 +49,7 @@ public class MineManager : MonoBehaviour
                     case 0:
                         ScrMessageMiniController.Instance.ShowMessage("سکه کافی نداری", "خرید سکه", () =>
                         {
-                            ScrCurrencyManager.Instance.GetCurrency(0).noCurrency.Invoke();
+                            ScrCurrencyManager.Instance.GetCurrency(ScrCurrencyManager.CurrencyName.COIN).noCurrency.Invoke();
                         });
                         break;
                     case 1:

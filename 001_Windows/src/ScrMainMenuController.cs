@@ -812,7 +812,7 @@ public class ScrMainMenuController : MonoBehaviour
             else
             {
                 // The message's button starts the no-currency flow of currency 0.
-                ScrMessageMiniController.Instance.ShowMessage("سکه کافی نداری", "خرید سکه", () => { ScrCurrencyManager.Instance.GetCurrency(0).noCurrency(); });
+                ScrMessageMiniController.Instance.ShowMessage("سکه کافی نداری", "خرید سکه", () => { ScrCurrencyManager.Instance.GetCurrency(ScrCurrencyManager.CurrencyName.COIN).noCurrency(); });
             }
         }
         else

@@ -20,7 +20,7 @@ public class ScrSceneManager : MonoBehaviour
         }
         else
         {
-            SceneManager.LoadScene("MainMenu");
+            SceneManager.LoadScene(Helper.Data.mainMenuNameScene);
         }
 	}
     
