@@ -18,20 +18,20 @@ public class ArrowHelp_Controller : MonoBehaviour
         _cashDegree = tr.localEulerAngles;
     }
 
-    private Vector2 _catsDistance;
+    private Vector2 _cashDistance;
     private Vector3 _cashDegree;
-    private const float cashFloat = 57.295776f;    //180/pi
+    private const float radToDeg = 57.295776f;    //180/pi
     private void LateUpdate()
     {
         tr.position = mainNode.position;
-        _catsDistance = nowTarget.position - mainNode.position;
+        _cashDistance = nowTarget.position - mainNode.position;
         if (nowTarget.position.x > mainNode.position.x)
         {
-            _cashDegree.z = Mathf.Atan(_catsDistance.y / _catsDistance.x) * cashFloat;
+            _cashDegree.z = Mathf.Atan(_cashDistance.y / _cashDistance.x) * radToDeg;
         }
         else
         {
-            _cashDegree.z = Mathf.Atan(_catsDistance.y / _catsDistance.x) * cashFloat + 180;
+            _cashDegree.z = Mathf.Atan(_cashDistance.y / _cashDistance.x) * radToDeg + 180;
         }
         tr.localEulerAngles = _cashDegree;
     }

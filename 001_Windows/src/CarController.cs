@@ -352,15 +352,15 @@ public class CarController : MonoBehaviour
     [ContextMenu("SetParam")]
     void SetParam()
     {
-        int capecityCar = 0;
+        int count = 0;
 
         for (int j = 0; j < levels.Length; j++)
         {
             for (int i = 0; i < levels[j].levels.Length; i++)
             {
-                levels[j].levels[i].priceUpgrade = capecityCar * 100 + 200 + j * 100;
-                levels[j].levels[i].capecityItem = (capecityCar + 1) * 2 + 3;
-                capecityCar++;
+                levels[j].levels[i].priceUpgrade = count * 100 + 200 + j * 100;
+                levels[j].levels[i].capecityItem = (count + 1) * 2 + 3;
+                count++;
             }
         }
     }
@@ -368,15 +368,15 @@ public class CarController : MonoBehaviour
     [ContextMenu("SetParam_02")]
     void SetParam_02()
     {
-        int capecityCar = 0;
+        int count = 0;
 
         for (int j = 0; j < levels.Length; j++)
         {
             for (int i = 0; i < levels[j].levels.Length; i++)
             {
-                levels[j].levels[i].priceUpgrade = (capecityCar * 100 + 200 + j * 100) * 10;
-                levels[j].levels[i].capecityItem = (capecityCar + 1) * 2 + 3;
-                capecityCar++;
+                levels[j].levels[i].priceUpgrade = (count * 100 + 200 + j * 100) * 10;
+                levels[j].levels[i].capecityItem = (count + 1) * 2 + 3;
+                count++;
             }
         }
     }

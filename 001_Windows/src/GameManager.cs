@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour
                 arrowHelp.allowShow = true;
                 Data.nowLigth = 0;
             }
-            ligth_img.fillAmount = Data.nowLigth * 1f / Data.FillcountLigth;
+            ligth_img.fillAmount = Data.nowLigth / Data.FillcountLigth;
         }
     }
     [Foldout("O2", true)]
@@ -312,7 +312,7 @@ public class GameManager : MonoBehaviour
             } else {
                 allowClick = true;
             }
-            O2_img.fillAmount = Data.nowO2 *1f/ Data.FillcountO2;
+            O2_img.fillAmount = Data.nowO2 / Data.FillcountO2;
         }
     }
     [Foldout("Power Up", true)]
