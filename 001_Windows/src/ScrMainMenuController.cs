@@ -811,7 +811,7 @@ public class ScrMainMenuController : MonoBehaviour
             }
             else
             {
-                // The message's button starts the no-currency flow of currency 0.
+                // The message's button starts the coin currency's no-currency flow.
                 ScrMessageMiniController.Instance.ShowMessage("سکه کافی نداری", "خرید سکه", () => { ScrCurrencyManager.Instance.GetCurrency(ScrCurrencyManager.CurrencyName.COIN).noCurrency(); });
             }
         }
